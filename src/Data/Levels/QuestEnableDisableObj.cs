@@ -1,0 +1,33 @@
+using UnityEngine;
+
+namespace VallaTra.Data.Levels
+{
+    public class QuestEnableDisableObj : MonoBehaviour
+    {
+        [SerializeField] private string[] disableForMission;
+        GameObject[] disabledObjs;
+
+        private void OnEnable()
+        {
+            disabledObjs = new GameObject[disableForMission.Length];
+            for (int i = 0; i < disableForMission.Length; i++)
+            {
+                var obj = GameObject.Find(disableForMission[i]);
+                if (obj != null)
+                {
+                    obj.SetActive(false);
+                    disabledObjs[i] = obj;
+                }
+            }
+        }
+
+        private void OnDisable()
+        {
+            for (int i = 0; i < disableForMission.Length; i++)
+            {
+                if (disabledObjs[i] != null)
+                    disabledObjs[i].SetActive(true);
+            }
+        }
+    }
+}

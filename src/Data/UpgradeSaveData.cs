@@ -1,0 +1,43 @@
+using VallaTra.Menu.Upgrades;
+using VallaTra.Utils;
+using UnityEngine;
+
+namespace VallaTra.Data
+{
+    [System.Serializable]
+    public class UpgradeSaveData : ISavable
+    {
+        /// <summary>
+        /// Levels by index in the UpgradeData asset. Load needs this array at least Data.Count
+        /// long, or it throws.
+        /// </summary>
+        int[] currentUpgradeLevel;
+
+        public UpgradeData Data => Singleton<GameData>.Instance.upgradeData;
+
+        public void Load()
+        {
+            for (var i = 0; i < Data.Count; i++)
+            {
+                Data[i].CurrentUpgradeLevel = currentUpgradeLevel[i];
+            }
+        }
+
+        public void LoadDefault()
+        {
+            for (var i = 0; i < Data.Count; i++)
+            {
+                Data[i].CurrentUpgradeLevel = 0;
+            }
+        }
+
+        public void Save()
+        {
+            currentUpgradeLevel = new int[Data.Count];
+            for (var i = 0; i < Data.Count; i++)
+            {
+                currentUpgradeLevel[i] = Data[i].CurrentUpgradeLevel;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace VallaTra.Game
+{
+    /// <summary>
+    /// Empty component, with no fields or methods.
+    /// </summary>
+    public class EatableFinder : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,77 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace VallaTra.Game
+{
+    /// <summary>
+    /// Floating reward text that faces the game camera, rises and fades, then hands itself back to
+    /// the PopupController that showed it.
+    /// </summary>
+    public class PopupXp : MonoBehaviour
+    {
+        public float speed;
+        GameObject popup;
+        public TextMesh textMesh;
+        public SpriteRenderer spriteRenderer;
+        Transform mainCameraTransform;
+        PopupController controller;
+
+        public Color xpColor;
+
+        void OnEnable()
+        {
+            if (textMesh == null)
+            {
+                textMesh = gameObject.GetComponentInChildren<TextMesh>();
+            }
+        }
+
+        public void ShowXp(PopupController controller, Vector3 position, string text, float time = 2.0f, float freezeTime = 0.0f)
+        {
+            this.controller = controller;
+            gameObject.SetActive(true);
+            transform.position = position;
+            textMesh.text = text;
+
+            // The coroutine ends by calling controller.Release, so the controller must stay alive
+            // for time plus freezeTime seconds.
+            StartCoroutine(FadeOutSmoothlyXp(time, freezeTime, xpColor));
+        }
+
+        IEnumerator FadeOutSmoothlyXp(float time, float freezeTime, Color xpColor)
+        {
+            float tt = 0.0f;
+
+            Color c = xpColor;
+            Color sc = Color.white;
+
+            // Total life is time + freezeTime; for time 2 and freezeTime 0.5 the popup is released
+            // after about 2.5 seconds.
+            while (tt < time + freezeTime)
+            {
+                transform.LookAt(controller.gameCamera.transform);
+                tt += Time.deltaTime;
+
+                if (tt > freezeTime)
+                {
+                    this.transform.Translate(Vector3.up * Time.deltaTime * speed);
+                    // Alpha is measured against time alone, including the freeze, so with
+                    // freezeTime 0.5 and time 2 fading starts at 0.75 and reaches zero at 2,
+                    // before the loop ends.
+                    float a = 1.0f - Mathf.Clamp01(tt / time);
+
+                    c.a = a;
+                    sc.a = a;
+
+                    textMesh.color = c;
+                    spriteRenderer.color = sc;
+                }
+
+                yield return null;
+            }
+
+            controller.Release(gameObject);
+        }
+    }
+}

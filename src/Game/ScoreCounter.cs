@@ -1,0 +1,18 @@
+using UnityEngine;
+using VallaTra.Pause;
+using VallaTra.Utils;
+using VallaTra.Quests;
+
+namespace VallaTra.Game
+{
+	public class ScoreCounter : MonoBehaviour
+    {
+        /// <summary>
+        /// Always returns zero; callers get no real score from this counter.
+        /// </summary>
+        public int GetCurrentScores()
+        {
+            return 0;
+        }
+	}
+}

@@ -1,0 +1,127 @@
+using VallaTra.Data;
+using VallaTra.Game;
+using VallaTra.Utils;
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+using Random = UnityEngine.Random;
+
+namespace VallaTra.Menu.FreePrize
+{
+    /// <summary>
+    /// Drives the hourly free reward: fills the icon as the hour passes, shows the countdown and
+    /// enables the claim button once a full hour has elapsed.
+    /// </summary>
+    public class FreePrizeManager : MonoBehaviour
+    {
+        [Space]
+        public Image imageBackground;
+        public Image freePrizeIcon;
+        public Text timeRewardText;
+        public GameObject rewardObject;
+        public Button getRewardButton;
+        public Text prizeText;
+        public Button closePrizeMenuButton;
+
+        public int minPrize = 20;
+        public int maxPrize = 60;
+
+        private const int REWARD_TIME_SECONDS = 3600;
+
+        /// <summary>
+        /// Claim time stored in PlayerPrefs as a culture-formatted string; with no saved value it
+        /// defaults to one hour ago, so a first launch can claim at once.
+        /// </summary>
+        private DateTime LastReward
+        {
+            get
+            {
+                return DateTime.Parse(
+                    PlayerPrefs.GetString("freePrize", DateTime.Now.Subtract(TimeSpan.FromHours(1)).ToString()));
+            }
+            set
+            {
+                PlayerPrefs.SetString("freePrize", value.ToString());
+            }
+        }
+
+        private void Start()
+        {
+            this.getRewardButton.onClick.AddListener(() => { this.ShowPrize(); });
+            this.closePrizeMenuButton.onClick.AddListener(() =>
+            {
+                rewardObject.SetActive(false);
+            });
+            StartCoroutine(StartTimer());
+        }
+
+        private void OnDestroy()
+        {
+            StopAllCoroutines();
+        }
+
+        IEnumerator StartTimer()
+        {
+            var wait = new WaitForSeconds(1);
+
+            while (true)
+            {
+                // Seconds since the last claim, re-read from PlayerPrefs on every tick.
+                var v = (DateTime.Now - this.LastReward).TotalSeconds;
+
+                // A negative gap means the stored time is in the future, so it is reset to now and
+                // the full hour restarts.
+                if (v < 0)
+                {
+                    this.LastReward = DateTime.Now;
+                }
+                else
+                {
+                    // Clamped so the fill never exceeds 1 and the countdown never goes below zero.
+                    if (v > REWARD_TIME_SECONDS)
+                    {
+                        v = REWARD_TIME_SECONDS;
+                    }
+
+                    var t = new GameTime(REWARD_TIME_SECONDS - (float)v);
+                    string gui;
+                    // At 0:00 the text is cleared instead of showing a zero countdown.
+                    if (t.Minutes == 0 && t.Seconds == 0)
+                    {
+                        gui = string.Empty;
+                    }
+                    else
+                    {
+                        gui = t.ToString();
+                    }
+                    SetGUI((float)v / REWARD_TIME_SECONDS, gui);
+                }
+
+                // Also runs after a reset, where v is negative, so the button stays disabled then.
+                getRewardButton.interactable = v >= REWARD_TIME_SECONDS;
+
+                yield return wait;
+            }
+        }
+
+        private void SetGUI(float part, string textTime)
+        {
+            this.imageBackground.fillAmount = part;
+            this.freePrizeIcon.fillAmount = part;
+            this.timeRewardText.text = textTime;
+        }
+
+        private void ShowPrize()
+        {
+            rewardObject.SetActive(true);
+            // The timestamp is saved before the money is paid, so the countdown restarts from this
+            // claim.
+            LastReward = DateTime.Now;
+            // Integer Random.Range excludes the upper bound: with 20 and 60 the prize is 20 to 59.
+            var prize = Random.Range(minPrize, maxPrize);
+            Singleton<GameData>.Instance.moneyData.Money += prize;
+            prizeText.text = prize.ToString();
+        }
+    }
+}

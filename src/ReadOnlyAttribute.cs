@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no data; it changes nothing until a property drawer handles it.
+/// </summary>
+public class ReadOnlyAttribute : PropertyAttribute
+{
+}
