@@ -1,5 +1,4 @@
 using UnityEngine;
-using Nettle.DOTSExample;
 using UnityEngine.AI;
 
 namespace VallaTra.Game

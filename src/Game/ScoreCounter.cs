@@ -1,7 +1,5 @@
 using UnityEngine;
-using VallaTra.Pause;
 using VallaTra.Utils;
-using VallaTra.Quests;
 
 namespace VallaTra.Game
 {

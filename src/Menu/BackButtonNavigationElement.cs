@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using VallaTra.Pause;
-using VallaTra.Sounds;
 using VallaTra.Utils;
 
 namespace VallaTra.Menu

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using VallaTra.Game;
-using VallaTra.Quests;
 using VallaTra.Utils;
 
 namespace VallaTra.Data.Levels

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace VallaTra.Game
+{
+    /// <summary>
+    /// Reuses instances of the listed prefabs, keyed by prefab name: Acquire takes an inactive
+    /// instance or makes a new one, Release deactivates an instance and keeps it for reuse.
+    /// </summary>
+    public class ObjectPoolManager : MonoBehaviour
+    {
+        public static ObjectPoolManager Instance;
+
+        [SerializeField] private List<GameObject> prefabs = new List<GameObject>();
+
+        private readonly Dictionary<string, List<GameObject>> pooled = new Dictionary<string, List<GameObject>>();
+
+        private void Awake()
+        {
+            Instance = this;
+        }
+
+        public GameObject Acquire(string key)
+        {
+            List<GameObject> free;
+            if (pooled.TryGetValue(key, out free))
+            {
+                free.RemoveAll(o => o == null);
+                if (free.Count > 0)
+                {
+                    GameObject reused = free[free.Count - 1];
+                    free.RemoveAt(free.Count - 1);
+                    reused.SetActive(true);
+                    return reused;
+                }
+            }
+            GameObject prefab = prefabs.Find(p => p != null && p.name == key);
+            if (prefab == null)
+            {
+                Debug.LogError("ObjectPoolManager: no prefab named " + key);
+                return null;
+            }
+            GameObject made = Instantiate(prefab);
+            made.name = key;
+            made.SetActive(true);
+            return made;
+        }
+
+        public GameObject Acquire(string key, Vector3 position, Quaternion rotation)
+        {
+            GameObject obj = Acquire(key);
+            if (obj == null)
+                return null;
+            // Placed while inactive, so OnEnable already sees the new place.
+            obj.SetActive(false);
+            obj.transform.position = position;
+            obj.transform.rotation = rotation;
+            obj.SetActive(true);
+            return obj;
+        }
+
+        public void Release(GameObject obj)
+        {
+            if (obj == null)
+                return;
+            obj.SetActive(false);
+            List<GameObject> free;
+            if (!pooled.TryGetValue(obj.name, out free))
+                pooled[obj.name] = free = new List<GameObject>();
+            if (!free.Contains(obj))
+                free.Add(obj);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace VallaTra.Menu.Settings
+{
+    public enum SoundState
+    {
+        On,
+        Off
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for the Heyzap ad SDK. No ad service is rebuilt: an incentivized ad is always reported
+// available (the game's own code then decides, by GAMETYPE, between the device toast, the native
+// video call and an immediate reward), and the display listener is kept but no ad ever calls it.
+namespace Heyzap
+{
+    public class HZIncentivizedAd
+    {
+        public delegate void AdDisplayListener(string state, string tag);
+
+        private static AdDisplayListener displayListener;
+
+        public static bool IsAvailable()
+        {
+            return true;
+        }
+
+        public static void SetDisplayListener(AdDisplayListener listener)
+        {
+            displayListener = listener;
+        }
+    }
+
+    public class HZBannerShowOptions
+    {
+    }
+}

@@ -1,0 +1,121 @@
+// Stand-in for Unity's audio, animator and Android bridge: sounds and device calls are printed, animator
+// parameters are kept, and a host-set animation event sends its message when its parameter is set.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        public float length = 1;
+    }
+
+    public static class AudioListener
+    {
+        public static float volume { get; set; } = 1;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1;
+        public float pitch = 1;
+        public bool loop;
+        public bool playOnAwake;
+        public bool mute;
+        [NonSerialized] float busyUntil = -1;
+
+        /// <summary>Busy for the clip's length in real time after Play.</summary>
+        public bool isPlaying => isActiveAndEnabled && Time.realtimeSinceStartup < busyUntil;
+
+        public void Play()
+        {
+            if (clip == null) return;
+            busyUntil = loop ? float.PositiveInfinity : Time.realtimeSinceStartup + clip.length;
+            Print(clip, volume);
+        }
+
+        public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1);
+        public void PlayOneShot(AudioClip c, float volumeScale)
+        {
+            if (c == null) return;
+            busyUntil = Math.Max(busyUntil, Time.realtimeSinceStartup + c.length);
+            Print(c, volume * volumeScale);
+        }
+
+        public void Stop() { busyUntil = -1; }
+
+        void Print(AudioClip c, float v)
+        {
+            if (AudioListener.volume <= 0 || mute) return;
+            Debug.Output(string.Format(CultureInfo.InvariantCulture, "[sound] {0} volume {1:0.##} pitch {2:0.##}", c.name, v * AudioListener.volume, pitch));
+        }
+    }
+
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
+    public class RuntimeAnimatorController : Object { }
+
+    public class Animator : Behaviour
+    {
+        static readonly Dictionary<int, string> names = new Dictionary<int, string>();
+        [NonSerialized] Dictionary<int, object> values = new Dictionary<int, object>();
+        /// <summary>Animation events: parameter hash to the message its state sends (set by the host).</summary>
+        internal Dictionary<int, string> events = new Dictionary<int, string>();
+        public AnimatorUpdateMode updateMode;
+        public float speed = 1;
+        public RuntimeAnimatorController runtimeAnimatorController;
+        public bool applyRootMotion;
+
+        public static int StringToHash(string name)
+        {
+            int h = 0;
+            foreach (char ch in name) h = unchecked(h * 31 + ch);
+            names[h] = name;
+            return h;
+        }
+
+        Dictionary<int, object> Values => values ??= new Dictionary<int, object>();
+
+        void Set(int id, object v)
+        {
+            Values[id] = v;
+            if (events.TryGetValue(id, out var message) && gameObject.activeInHierarchy && (!(v is bool b) || b))
+                gameObject.SendMessage(message, null, SendMessageOptions.DontRequireReceiver);
+        }
+
+        public void SetFloat(string name, float v) => Set(StringToHash(name), v);
+        public void SetFloat(int id, float v) => Set(id, v);
+        public void SetInteger(string name, int v) => Set(StringToHash(name), v);
+        public void SetInteger(int id, int v) => Set(id, v);
+        public void SetBool(string name, bool v) => Set(StringToHash(name), v);
+        public void SetBool(int id, bool v) => Set(id, v);
+        public void SetTrigger(string name) => Set(StringToHash(name), true);
+        public void SetTrigger(int id) => Set(id, true);
+        public void ResetTrigger(string name) => Values[StringToHash(name)] = false;
+        public float GetFloat(string name) => GetFloat(StringToHash(name));
+        public float GetFloat(int id) => Values.TryGetValue(id, out var v) && v is float f ? f : 0;
+        public int GetInteger(string name) => Values.TryGetValue(StringToHash(name), out var v) && v is int i ? i : 0;
+        public bool GetBool(string name) => GetBool(StringToHash(name));
+        public bool GetBool(int id) => Values.TryGetValue(id, out var v) && v is bool b && b;
+        public void Rebind() { Values.Clear(); }
+
+        /// <summary>The parameters as "name=value" (for the host's show command).</summary>
+        public string Describe() => string.Join(" ", Values.Select(kv => (names.TryGetValue(kv.Key, out var n) ? n : kv.Key.ToString()) + "=" + kv.Value));
+    }
+
+    /// <summary>The Android bridge: a device call is printed (a toast prints its text).</summary>
+    public class AndroidJavaClass : IDisposable
+    {
+        readonly string className;
+        public AndroidJavaClass(string className) { this.className = className; }
+        public void CallStatic(string method, params object[] args)
+        {
+            Debug.Output("[android] " + className + "." + method + "(" + string.Join(", ", args.Select(a => a is string s ? "\"" + s + "\"" : Convert.ToString(a, CultureInfo.InvariantCulture))) + ")");
+        }
+        public T CallStatic<T>(string method, params object[] args) { CallStatic(method, args); return default; }
+        public void Dispose() { }
+    }
+}
