@@ -294,7 +294,7 @@ namespace UnityEngine
             sceneId++;
             ActiveSceneName = name;
             Time.timeSinceLevelLoad = 0;
-            Debug.Log("[scene] loaded " + name);
+            Debug.Output("[scene] loaded " + name);
             BeginBuild();
             try { builder(); }
             finally { EndBuild(); }
@@ -317,6 +317,14 @@ namespace UnityEngine
             Application.quitting = false;
             ActiveSceneName = "";
         }
+
+        /// <summary>A listener wired in the editor: calls the named method on the target; Instantiate re-points it.</summary>
+        public static void AddPersistentListener(Events.UnityEventBase ev, Object target, string method, params object[] args)
+            => ev.persistent.Add((target, method, args ?? new object[0]));
+
+        /// <summary>An animation event: setting the parameter (a trigger, or a bool to true) sends the message to the animator's object.</summary>
+        public static void AddAnimationEvent(Animator animator, string parameter, string message)
+            => animator.events[Animator.StringToHash(parameter)] = message;
 
         // ---- pointer input --------------------------------------------------------------------
 

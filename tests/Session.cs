@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Example;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>The start program on a fresh save folder, driven by its own commands; output is collected.</summary>
+    public sealed class Session
+    {
+        public readonly string Dir;
+        public readonly List<string> Lines = new List<string>();
+        public Host Host { get; private set; }
+
+        public Session()
+        {
+            Dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Dir);
+            Restart();
+        }
+
+        /// <summary>A new start of the program on the same save folder.</summary>
+        public void Restart()
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", Dir);
+            Host = new Host(Lines.Add);
+        }
+
+        /// <summary>Runs the commands and returns what they printed.</summary>
+        public string Run(params string[] commands)
+        {
+            int from = Lines.Count;
+            foreach (var c in commands) Host.Run(c);
+            return string.Join("\n", Lines.Skip(from));
+        }
+
+        public string Output => string.Join("\n", Lines);
+
+        /// <summary>The text shown by the Text at the path.</summary>
+        public string TextAt(string path) => Host.Resolve(path).GetComponent<UnityEngine.UI.Text>().text;
+
+        public bool Active(string path)
+        {
+            var go = Host.Resolve(path);
+            return go != null && go.activeInHierarchy;
+        }
+    }
+}
