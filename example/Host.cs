@@ -25,6 +25,8 @@ namespace Example
             this.output = output;
             Debug.Output = output;
             EngineHost.Reset();
+            foreach (var axis in new[] { "Horizontal", "Vertical" }) CrossPlatformInputManager.SetAxis(axis, 0);
+            CrossPlatformInputManager.SetButtonUp("Sprint");
             EngineHost.SceneBuilders["menu"] = MenuScene.Create;
             EngineHost.SceneBuilders["game"] = GameScene.Create;
             EngineHost.Start("menu");

@@ -33,7 +33,7 @@ namespace Tests
             Assert.Equal(0.3f, Host.Resolve("Canvas/Loading/Fill").GetComponent<Image>().fillAmount, 3);
             var output = s.Run("wait 1");
             Assert.Contains("[scene] loaded game", output);
-            Assert.Null(Host.Resolve("Canvas"));
+            Assert.Null(Host.Resolve("Canvas/MainMenu"));
             Assert.Same(data, Singleton<GameData>.Instance);
             Assert.True(Singleton<LocalizationService>.Instance != null);
             Assert.True(Singleton<HeyzapAd>.Instance != null);

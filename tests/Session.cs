@@ -23,6 +23,14 @@ namespace Tests
             Restart();
         }
 
+        /// <summary>A fresh start, then the play button: the game scene is up and has run its first frames.</summary>
+        public static Session InGame()
+        {
+            var s = new Session();
+            s.Run("click Canvas/MainMenu/Play", "wait 0.5");
+            return s;
+        }
+
         /// <summary>A new start of the program on the same save folder.</summary>
         public void Restart()
         {

@@ -159,6 +159,7 @@ namespace VallaTra.Game {
         }
 
         internal void AddHealth (float v) {
+            player.Health += v;
         }
 
         internal void AddXpToPlayer (int xp) {

@@ -22,6 +22,16 @@ namespace VallaTra.Game
 
         public GameObject Acquire(string key)
         {
+            return Take(key, null, Quaternion.identity);
+        }
+
+        public GameObject Acquire(string key, Vector3 position, Quaternion rotation)
+        {
+            return Take(key, position, rotation);
+        }
+
+        private GameObject Take(string key, Vector3? position, Quaternion rotation)
+        {
             List<GameObject> free;
             if (pooled.TryGetValue(key, out free))
             {
@@ -30,6 +40,12 @@ namespace VallaTra.Game
                 {
                     GameObject reused = free[free.Count - 1];
                     free.RemoveAt(free.Count - 1);
+                    // Placed while still inactive, so OnEnable already sees the new place.
+                    if (position.HasValue)
+                    {
+                        reused.transform.position = position.Value;
+                        reused.transform.rotation = rotation;
+                    }
                     reused.SetActive(true);
                     return reused;
                 }
@@ -40,23 +56,10 @@ namespace VallaTra.Game
                 Debug.LogError("ObjectPoolManager: no prefab named " + key);
                 return null;
             }
-            GameObject made = Instantiate(prefab);
+            GameObject made = position.HasValue ? Instantiate(prefab, position.Value, rotation) : Instantiate(prefab);
             made.name = key;
             made.SetActive(true);
             return made;
-        }
-
-        public GameObject Acquire(string key, Vector3 position, Quaternion rotation)
-        {
-            GameObject obj = Acquire(key);
-            if (obj == null)
-                return null;
-            // Placed while inactive, so OnEnable already sees the new place.
-            obj.SetActive(false);
-            obj.transform.position = position;
-            obj.transform.rotation = rotation;
-            obj.SetActive(true);
-            return obj;
         }
 
         public void Release(GameObject obj)

@@ -119,6 +119,7 @@ namespace VallaTra.Game
         /// </summary>
         void Update() 
         {
+            speedUpActivated = playerAnimal.Sprint;
             lastTimeEnergyUsing += Time.deltaTime;
 
             if (speedUpActivated) 

@@ -206,7 +206,13 @@ namespace UnityEngine
                 if (rb.drag > 0) rb.velocity *= Math.Max(0, 1 - rb.drag * dt);
                 var before = rb.transform.position;
                 rb.transform.position = before + rb.velocity * dt;
-                if (rb.useGravity) RestOnGround(rb, before);
+                if (rb.useGravity && RestOnGround(rb, before))
+                {
+                    // Ground friction slows a sliding body (about 6 units/s each second).
+                    var flat = new Vector3(rb.velocity.x, 0, rb.velocity.z);
+                    flat = Vector3.MoveTowards(flat, Vector3.zero, 6 * dt);
+                    rb.velocity = new Vector3(flat.x, rb.velocity.y, flat.z);
+                }
             }
             foreach (Joint j in EngineHost.FindObjects(typeof(Joint)).Cast<Joint>().ToList())
             {
@@ -257,10 +263,10 @@ namespace UnityEngine
         }
 
         /// <summary>A falling body stops on top of a solid collider it passes into.</summary>
-        static void RestOnGround(Rigidbody rb, Vector3 before)
+        static bool RestOnGround(Rigidbody rb, Vector3 before)
         {
             var own = rb.GetComponentsInChildren<Collider>().Where(c => c.Live && !c.isTrigger).ToList();
-            if (own.Count == 0 || rb.velocity.y > 0) return;
+            if (own.Count == 0 || rb.velocity.y > 0) return false;
             float bottom = own.Min(c => c.bounds.min.y);
             foreach (var c in Colliders())
             {
@@ -273,9 +279,10 @@ namespace UnityEngine
                 {
                     rb.transform.position += new Vector3(0, b.max.y - bottom, 0);
                     rb.velocity = new Vector3(rb.velocity.x, 0, rb.velocity.z);
-                    return;
+                    return true;
                 }
             }
+            return false;
         }
     }
 }

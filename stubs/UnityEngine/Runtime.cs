@@ -126,8 +126,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            // frameCount goes on counting, so input recorded for an old frame never matches a new one.
             deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = timeSinceLevelLoad = 0;
-            frameCount = 0;
             timeScale = 1;
             fixedDeltaTime = 0.02f;
         }

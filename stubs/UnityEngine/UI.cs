@@ -22,9 +22,9 @@ namespace UnityEngine.Events
             foreach (var (target, method, args) in persistent.ToList())
             {
                 if (target == null) continue;
-                var a = args.Length > 0 ? args : dynamicArgs;
-                var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == a.Length);
+                var methods = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(x => x.Name == method).ToList();
+                var a = args.Length > 0 ? args : methods.Any(x => x.GetParameters().Length == dynamicArgs.Length) ? dynamicArgs : new object[0];
+                var m = methods.FirstOrDefault(x => x.GetParameters().Length == a.Length);
                 if (m == null) { Debug.LogError("No method " + method + " on " + target); continue; }
                 try { m.Invoke(target, a); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
