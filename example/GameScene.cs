@@ -33,6 +33,7 @@ namespace Example
             public Camera Camera;
             public ObjectPoolManager Pool;
             public GameObject WinMenu;
+            public readonly System.Collections.Generic.List<GameObject> Prefabs = new System.Collections.Generic.List<GameObject>();
         }
 
         public static Parts Last { get; private set; }
@@ -65,6 +66,10 @@ namespace Example
             Prefabs(p);
             Spawners(p);
             Props();
+            FamilyParts.Create(p);
+            MenuParts.Create(p);
+            foreach (var go in p.Prefabs) EngineHost.MakeAsset(go);
+            p.Pool.Set("prefabs", p.Prefabs);
         }
 
         static void Camera(Parts p)
@@ -73,7 +78,7 @@ namespace Example
             go.tag = "MainCamera";
             go.transform.rotation = Quaternion.Euler(40, 0, 0);
             p.Camera = go.Add<Camera>();
-            p.Camera.cullingMask = ~(1 << 12);
+            p.Camera.cullingMask = ~(1 << MenuParts.MapIconLayer);
             go.Add<CameraCullDistances>().Set("distances", new float[32]);
             go.Add<PlatformDependentCameraDistances>();
         }
@@ -96,6 +101,7 @@ namespace Example
             go.Add<MalbersInput>();
             p.Player = go.Add<Player>().Set("animator", animator);
             go.Add<PlayerUpgrades>();
+            Obj("Mesh", go.transform).Add<SkinnedMeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "playerSkin" };
 
             // The second controller (ItemController's player): stats, input, animator states and a damager.
             go.Add<CharacterStats>().Set("health", 20f).Set("maxHealth", 20f).Set("speed", 1f)
@@ -259,7 +265,7 @@ namespace Example
 
         static void Prefabs(Parts p)
         {
-            var list = new System.Collections.Generic.List<GameObject>();
+            var list = p.Prefabs;
 
             var popup = Obj("Popup");
             popup.Add<Popup>().speed = 1;
@@ -282,9 +288,6 @@ namespace Example
             var fx = Obj("SmashFx");
             fx.Add<ParticleSystem>();
             list.Add(fx);
-
-            foreach (var go in list) EngineHost.MakeAsset(go);
-            p.Pool.Set("prefabs", list);
         }
 
         /// <summary>A bot prefab of the given kind, with its health bar, eat trigger and attack timer.</summary>

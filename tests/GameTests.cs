@@ -61,10 +61,11 @@ namespace Tests
             var controller = Object.FindObjectOfType<BotController>();
             var spawnedAt = new System.Collections.Generic.List<float>();
             controller.Spawned += b => spawnedAt.Add(Vector3.Distance(Flat(b.transform.position), Flat(Player.transform.position)));
-            s.Run("wait 20");
+            // One at Awake, then one every spawnTime (3 s) up to the maximum of 4.
+            s.Run("wait 10");
             Assert.Equal(controller.maxObjectCount - 1, spawnedAt.Count);
             Assert.All(spawnedAt, d => Assert.InRange(d, controller.spawnMinRadius, controller.spawnMaxRadius));
-            Assert.Equal(controller.maxObjectCount, Object.FindObjectsOfType<Bot>().Length);
+            Assert.Equal(controller.maxObjectCount, Object.FindObjectsOfType<AnimalBotBase>().Length);
         }
 
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0, v.z);

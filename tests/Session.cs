@@ -23,10 +23,14 @@ namespace Tests
             Restart();
         }
 
-        /// <summary>A fresh start, then the play button: the game scene is up and has run its first frames.</summary>
-        public static Session InGame()
+        /// <summary>A start, then the play button: the game scene is up and has run its first frames.</summary>
+        public static Session InGame(bool firstLaunch = false)
         {
             var s = new Session();
+            // A save past the first launch and the tutorial, unless the test plays them.
+            var data = VallaTra.Utils.Singleton<VallaTra.Data.GameData>.Instance.customiztionData;
+            data.firstLaunch = firstLaunch;
+            data.showTutorial = firstLaunch;
             s.Run("click Canvas/MainMenu/Play", "wait 0.5");
             return s;
         }

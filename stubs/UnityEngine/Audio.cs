@@ -79,10 +79,12 @@ namespace UnityEngine
 
         Dictionary<int, object> Values => values ??= new Dictionary<int, object>();
 
+        /// <summary>A bool or trigger parameter that turns on plays its state, whose event (if any) sends its message.</summary>
         void Set(int id, object v)
         {
+            bool wasOn = GetBool(id);
             Values[id] = v;
-            if (events.TryGetValue(id, out var message) && gameObject.activeInHierarchy && (!(v is bool b) || b))
+            if (events.TryGetValue(id, out var message) && gameObject.activeInHierarchy && v is bool on && on && !wasOn)
                 gameObject.SendMessage(message, null, SendMessageOptions.DontRequireReceiver);
         }
 
