@@ -24,15 +24,16 @@ namespace Tests
         }
 
         /// <summary>A start, then the play button: the game scene is up and has run its first frames.</summary>
-        public static Session InGame(bool firstLaunch = false)
+        public static Session InGame(bool firstLaunch = false) => new Session().Play(firstLaunch);
+
+        /// <summary>The play button, on a save past the first launch and the tutorial unless the test plays them.</summary>
+        public Session Play(bool firstLaunch = false)
         {
-            var s = new Session();
-            // A save past the first launch and the tutorial, unless the test plays them.
             var data = VallaTra.Utils.Singleton<VallaTra.Data.GameData>.Instance.customiztionData;
             data.firstLaunch = firstLaunch;
             data.showTutorial = firstLaunch;
-            s.Run("click Canvas/MainMenu/Play", "wait 0.5");
-            return s;
+            Run("click Canvas/MainMenu/Play", "wait 0.5");
+            return this;
         }
 
         /// <summary>A new start of the program on the same save folder.</summary>
