@@ -75,12 +75,12 @@ namespace Example
             return data;
         }
 
-        /// <summary>The levels; their prefabs come with the game scene's quests.</summary>
+        /// <summary>The quests' levels with their prefabs.</summary>
         public static LevelData Levels()
         {
             var data = ScriptableObject.CreateInstance<LevelData>();
             data.name = "Level Data";
-            data.levels = new Level[0];
+            data.levels = QuestParts.Levels();
             return data;
         }
 

@@ -68,6 +68,7 @@ namespace Example
             Props();
             FamilyParts.Create(p);
             MenuParts.Create(p);
+            QuestParts.Create(p);
             foreach (var go in p.Prefabs) EngineHost.MakeAsset(go);
             p.Pool.Set("prefabs", p.Prefabs);
         }
