@@ -22,6 +22,8 @@ namespace Tests
         public void MeetingTheWildConsortMakesAFamilyThatFollowsAndFights()
         {
             var s = Session.InGame();
+            Session.QuietSpawners();
+            foreach (var giver in Object.FindObjectsOfType<VallaTra.Data.Levels.QuestGiver>()) giver.gameObject.SetActive(false);
             s.Run("wait 3.5");
             var consort = Object.FindObjectOfType<Consort>();
             Assert.NotNull(consort);

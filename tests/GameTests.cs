@@ -15,14 +15,7 @@ namespace Tests
     {
         static Player Player => GameState.instance.player;
 
-        /// <summary>Stops the spawners' random bots and items so a test sets its own.</summary>
-        static void QuietSpawners()
-        {
-            var bots = Object.FindObjectOfType<BotController>();
-            bots.maxObjectCount = 0;
-            foreach (var bot in Object.FindObjectsOfType<Bot>()) { bots.ReturnInPull(bot); Object.DestroyImmediate(bot.gameObject); }
-            Object.FindObjectOfType<ItemController>().Set("maxCount", 0);
-        }
+        static void QuietSpawners() => Session.QuietSpawners();
 
         /// <summary>A bot from the pool, as BotController spawns one.</summary>
         static T SpawnBot<T>(string name, Vector3 at) where T : Bot

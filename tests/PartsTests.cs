@@ -16,9 +16,7 @@ namespace Tests
         public void TheCharacterControllerMovesJumpsHitsAndTakesHits()
         {
             var s = Session.InGame();
-            var bots = UnityEngine.Object.FindObjectOfType<BotController>();
-            bots.maxObjectCount = 0;
-            foreach (var bot in UnityEngine.Object.FindObjectsOfType<Bot>()) { bots.ReturnInPull(bot); UnityEngine.Object.DestroyImmediate(bot.gameObject); }
+            Session.QuietSpawners();
             var character = UnityEngine.Object.FindObjectOfType<ItemController>().player;
             Assert.Same(GameState.instance.player.gameObject, character.gameObject);
             var stats = character.GetComponent<CharacterStats>();

@@ -36,6 +36,19 @@ namespace Tests
             return this;
         }
 
+        /// <summary>Stops the spawners' random bots and items (and takes away those out already) so a test sets its own.</summary>
+        public static void QuietSpawners()
+        {
+            var bots = UnityEngine.Object.FindObjectOfType<VallaTra.Game.BotController>();
+            bots.maxObjectCount = 0;
+            foreach (var bot in UnityEngine.Object.FindObjectsOfType<VallaTra.Game.AnimalBotBase>())
+            {
+                bots.ReturnInPull(bot);
+                UnityEngine.Object.DestroyImmediate(bot.gameObject);
+            }
+            UnityEngine.Object.FindObjectOfType<VallaTra.Game.ItemController>().Set("maxCount", 0);
+        }
+
         /// <summary>A new start of the program on the same save folder.</summary>
         public void Restart()
         {
