@@ -166,10 +166,10 @@ namespace Tests
             s.Run("click Canvas/HUD/Customization");
             var model = Host.Resolve("CustomizationStage/Model").transform;
             s.Run("down Canvas/CustomizationMenu/Container/RotateRight", "wait 0.5");
-            float turned = model.eulerAngles.y;
+            float turned = model.rotation.eulerAngles.y;
             Assert.True(turned > 5);
             s.Run("up Canvas/CustomizationMenu/Container/RotateRight", "wait 0.5");
-            Assert.Equal(turned, model.eulerAngles.y, 3);
+            Assert.Equal(turned, model.rotation.eulerAngles.y, 3);
         }
 
         [Fact]

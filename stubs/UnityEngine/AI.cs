@@ -13,8 +13,6 @@ namespace UnityEngine.AI
 
     public static class NavMesh
     {
-        public const int AllAreas = -1;
-
         /// <summary>The point dropped onto the first solid surface below it (from high above); false when there is none within maxDistance.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
@@ -35,10 +33,7 @@ namespace UnityEngine.AI
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
-        public float angularSpeed = 120;
-        public float acceleration = 8;
         public float stoppingDistance;
-        public float radius = 0.5f;
         public bool updatePosition = true;
         public bool updateRotation = true;
         [NonSerialized] bool stopped;
@@ -47,8 +42,6 @@ namespace UnityEngine.AI
         [NonSerialized] Vector3 currentVelocity;
 
         public bool isOnNavMesh => isActiveAndEnabled;
-        public bool hasPath => hasDestination;
-        public Vector3 destination { get => hasDestination ? target : transform.position; set => SetDestination(value); }
         public Vector3 velocity { get => currentVelocity; set => currentVelocity = value; }
         public float remainingDistance => hasDestination ? Vector3.Distance(Flat(transform.position), Flat(target)) : 0;
 
@@ -73,8 +66,6 @@ namespace UnityEngine.AI
             hasDestination = true;
             return true;
         }
-
-        public void ResetPath() { hasDestination = false; }
 
         public bool Warp(Vector3 position)
         {

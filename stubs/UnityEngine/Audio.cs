@@ -23,8 +23,6 @@ namespace UnityEngine
         public float volume = 1;
         public float pitch = 1;
         public bool loop;
-        public bool playOnAwake;
-        public bool mute;
         [NonSerialized] float busyUntil = -1;
 
         /// <summary>Busy for the clip's length in real time after Play.</summary>
@@ -49,14 +47,12 @@ namespace UnityEngine
 
         void Print(AudioClip c, float v)
         {
-            if (AudioListener.volume <= 0 || mute) return;
+            if (AudioListener.volume <= 0) return;
             Debug.Output(string.Format(CultureInfo.InvariantCulture, "[sound] {0} volume {1:0.##} pitch {2:0.##}", c.name, v * AudioListener.volume, pitch));
         }
     }
 
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-
-    public class RuntimeAnimatorController : Object { }
 
     public class Animator : Behaviour
     {
@@ -65,9 +61,6 @@ namespace UnityEngine
         /// <summary>Animation events: parameter hash to the message its state sends (set by the host).</summary>
         internal Dictionary<int, string> events = new Dictionary<int, string>();
         public AnimatorUpdateMode updateMode;
-        public float speed = 1;
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public bool applyRootMotion;
 
         public static int StringToHash(string name)
         {
@@ -88,24 +81,13 @@ namespace UnityEngine
                 gameObject.SendMessage(message, null, SendMessageOptions.DontRequireReceiver);
         }
 
-        public void SetFloat(string name, float v) => Set(StringToHash(name), v);
         public void SetFloat(int id, float v) => Set(id, v);
-        public void SetInteger(string name, int v) => Set(StringToHash(name), v);
         public void SetInteger(int id, int v) => Set(id, v);
         public void SetBool(string name, bool v) => Set(StringToHash(name), v);
         public void SetBool(int id, bool v) => Set(id, v);
-        public void SetTrigger(string name) => Set(StringToHash(name), true);
         public void SetTrigger(int id) => Set(id, true);
-        public void ResetTrigger(string name) => Values[StringToHash(name)] = false;
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => Values.TryGetValue(id, out var v) && v is float f ? f : 0;
-        public int GetInteger(string name) => Values.TryGetValue(StringToHash(name), out var v) && v is int i ? i : 0;
-        public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => Values.TryGetValue(id, out var v) && v is bool b && b;
-        public void Rebind() { Values.Clear(); }
-
-        /// <summary>The parameters as "name=value" (for the host's show command).</summary>
-        public string Describe() => string.Join(" ", Values.Select(kv => (names.TryGetValue(kv.Key, out var n) ? n : kv.Key.ToString()) + "=" + kv.Value));
     }
 
     /// <summary>The Android bridge: a device call is printed (a toast prints its text).</summary>
@@ -117,7 +99,6 @@ namespace UnityEngine
         {
             Debug.Output("[android] " + className + "." + method + "(" + string.Join(", ", args.Select(a => a is string s ? "\"" + s + "\"" : Convert.ToString(a, CultureInfo.InvariantCulture))) + ")");
         }
-        public T CallStatic<T>(string method, params object[] args) { CallStatic(method, args); return default; }
         public void Dispose() { }
     }
 }

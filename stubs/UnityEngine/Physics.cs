@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-    public enum RigidbodyConstraints { None = 0, FreezeRotation = 112, FreezeAll = 126 }
 
     public struct Bounds
     {
@@ -16,10 +15,8 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
         public Vector3 min => center - size / 2;
         public Vector3 max => center + size / 2;
-        public Vector3 extents => size / 2;
         public bool Intersects(Bounds o) =>
             min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
-        public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
     }
 
     public class Collider : Component
@@ -58,27 +55,14 @@ namespace UnityEngine
         internal override Vector3 LocalSize => Vector3.one * radius * 2;
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public float height = 2;
-        internal override Vector3 LocalCenter => center;
-        internal override Vector3 LocalSize => new Vector3(radius * 2, Math.Max(height, radius * 2), radius * 2);
-    }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1;
-        public float drag;
         public bool isKinematic;
         public bool useGravity = true;
-        public RigidbodyConstraints constraints;
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -92,7 +76,6 @@ namespace UnityEngine
             }
         }
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
-        public void MovePosition(Vector3 pos) => transform.position = pos;
     }
 
     public class Joint : Component
@@ -104,9 +87,7 @@ namespace UnityEngine
         [NonSerialized] internal Rigidbody configuredFor;
     }
 
-    public class HingeJoint : Joint { }
     public class FixedJoint : Joint { }
-    public class CharacterJoint : Joint { }
     public class SpringJoint : Joint { }
 
     public struct RaycastHit
@@ -116,7 +97,6 @@ namespace UnityEngine
         public float distance;
         public Collider collider;
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public static class Physics
@@ -153,6 +133,7 @@ namespace UnityEngine
         }
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
             QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => Raycast(origin, direction, out _, maxDistance, layerMask, q);
+
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
             => Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
 
@@ -203,7 +184,6 @@ namespace UnityEngine
             {
                 if (rb.isKinematic) continue;
                 if (rb.useGravity) rb.velocity += gravity * dt;
-                if (rb.drag > 0) rb.velocity *= Math.Max(0, 1 - rb.drag * dt);
                 var before = rb.transform.position;
                 rb.transform.position = before + rb.velocity * dt;
                 if (rb.useGravity && RestOnGround(rb, before))

@@ -18,10 +18,16 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
-        public byte[] EncodeToPNG() => new byte[0];
     }
 
     public enum TextureFormat { RGB24, ARGB32, RGBA32 }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture;
+    }
+
+    public class Shader : Object { }
 
     public class RenderTexture : Texture
     {
@@ -29,16 +35,9 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
-    public class Sprite : Object
-    {
-        public Texture2D texture;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture?.name };
-    }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
+
+
 
     public class Material : Object
     {
@@ -50,7 +49,6 @@ namespace UnityEngine
         public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; }
         public void SetTexture(string name, Texture value) { textures[name] = value; if (name == "_MainTex") mainTexture = value; }
         public Texture GetTexture(string name) => name == "_MainTex" ? mainTexture : textures.TryGetValue(name, out var t) ? t : null;
-        public void SetColor(string name, Color c) { if (name == "_Color") color = c; }
     }
 
     public class Renderer : Component
@@ -76,7 +74,6 @@ namespace UnityEngine
             get { if (sharedMaterials.Length == 0 && sharedMaterial != null) sharedMaterials = new[] { material }; return sharedMaterials; }
             set { sharedMaterials = value; if (value.Length > 0) sharedMaterial = value[0]; }
         }
-        public bool isVisible => visible;
     }
 
     public class MeshRenderer : Renderer { }
@@ -91,64 +88,37 @@ namespace UnityEngine
     {
         public int positionCount { get => points.Length; set => Array.Resize(ref points, value); }
         public Vector3[] points = new Vector3[0];
-        public float startWidth = 1, endWidth = 1;
         public void SetPosition(int index, Vector3 position) => points[index] = position;
-        public Vector3 GetPosition(int index) => points[index];
-        public void SetPositions(Vector3[] positions) { points = (Vector3[])positions.Clone(); }
     }
 
     public class TextMesh : Component
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
     }
 
-    public enum LightType { Spot, Directional, Point }
 
-    public class Light : Behaviour
-    {
-        public Color color = Color.white;
-        public float intensity = 1;
-        public LightType type = LightType.Directional;
-    }
+    public class Light : Behaviour { }
 
     public class ParticleSystem : Component
     {
         [NonSerialized] bool playing;
-        public bool playOnAwake = true;
         public bool isPlaying => playing;
         public void Play() => Play(true);
         public void Play(bool withChildren) { playing = true; }
         public void Stop() => Stop(true);
         public void Stop(bool withChildren) { playing = false; }
-        public void Clear() { }
-        public MainModule main => new MainModule(this);
-        public struct MainModule
-        {
-            readonly ParticleSystem ps;
-            internal MainModule(ParticleSystem ps) { this.ps = ps; }
-            public float duration => 1;
-            public bool loop { get => ps.loop; set => ps.loop = value; }
-        }
-        public bool loop;
     }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
-        public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000;
         public bool orthographic;
         public float orthographicSize = 5;
         public int cullingMask = -1;
-        public float depth;
         public RenderTexture targetTexture;
-        public Color backgroundColor = Color.black;
         public float[] layerCullDistances = new float[32];
-        public bool layerCullSpherical;
 
         public static Camera main => EngineHost.FindObjects(typeof(Camera)).Cast<Camera>()
             .FirstOrDefault(c => c.isActiveAndEnabled && c.gameObject.CompareTag("MainCamera"));
@@ -181,7 +151,6 @@ namespace UnityEngine
     {
         public static Color color { get; set; }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawLine(Vector3 from, Vector3 to) { }
     }
 

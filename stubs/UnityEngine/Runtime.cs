@@ -74,8 +74,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -95,13 +93,6 @@ namespace UnityEngine
         readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
     }
 
     public class AsyncOperation : YieldInstruction
@@ -141,11 +132,8 @@ namespace UnityEngine
         public static Action<string> Output = s => Console.WriteLine(s);
         public static void Log(object message) => Output("[log] " + message);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Output("[warning] " + message);
         public static void LogError(object message) => Output("[error] " + message);
         public static void LogException(Exception e) => Output("[exception] " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
     }
 
     /// <summary>Kept in a file in persistentDataPath, so the values outlast a restart.</summary>
@@ -184,17 +172,12 @@ namespace UnityEngine
         static void Set(string key, string v) { Values[key] = v; Save(); }
         public static void SetString(string key, string v) => Set(key, "s" + v);
         public static void SetInt(string key, int v) => Set(key, "i" + v);
-        public static void SetFloat(string key, float v) => Set(key, "f" + v.ToString(System.Globalization.CultureInfo.InvariantCulture));
         public static string GetString(string key, string def = "") => Values.TryGetValue(key, out var v) && v[0] == 's' ? v.Substring(1) : def;
         public static int GetInt(string key, int def = 0) => Values.TryGetValue(key, out var v) && v[0] == 'i' ? int.Parse(v.Substring(1)) : def;
-        public static float GetFloat(string key, float def = 0) => Values.TryGetValue(key, out var v) && v[0] == 'f' ? float.Parse(v.Substring(1), System.Globalization.CultureInfo.InvariantCulture) : def;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
     }
-
-    public enum RuntimePlatform { WindowsPlayer, Android, IPhonePlayer, WebGLPlayer, LinuxPlayer }
-    public enum SystemLanguage { English, Russian, Chinese, Unknown }
 
     public static class Application
     {
@@ -211,9 +194,6 @@ namespace UnityEngine
         }
         public static bool isPlaying => true;
         public static string identifier => "com.vallatra.game";
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static int targetFrameRate { get; set; } = 30;
         internal static bool quitting;
         public static bool QuitRequested => quitting;
         public static void OpenURL(string url) => Debug.Output("[url] " + url);
@@ -242,7 +222,6 @@ namespace UnityEngine
         static int level = names.Length - 1;
         public static int GetQualityLevel() => level;
         public static void SetQualityLevel(int index) => level = Mathf.Clamp(index, 0, names.Length - 1);
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => SetQualityLevel(index);
     }
 
     public static class Screen
@@ -314,7 +293,6 @@ namespace UnityEngine.SceneManagement
             Debug.Output("[scene] loading " + sceneName);
             return pending;
         }
-        public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName);
 
         internal static void Advance()
         {

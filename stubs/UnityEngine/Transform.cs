@@ -63,8 +63,6 @@ namespace UnityEngine
             parentT.children.Remove(this);
             parentT.children.Insert(Mathf.Clamp(i, 0, parentT.children.Count), this);
         }
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         /// <summary>Finds a child by name or by a "a/b/c" path below this transform (inactive ones too).</summary>
         public Transform Find(string path)
@@ -77,7 +75,6 @@ namespace UnityEngine
             }
             return cur;
         }
-        public Transform FindChild(string n) => Find(n);
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
         internal IEnumerable<T> FindInTree<T>(bool includeInactive)
@@ -91,14 +88,12 @@ namespace UnityEngine
         public Vector3 localPosition { get => localPos; set => localPos = value; }
         public Quaternion localRotation { get => localRot; set => localRot = value; }
         public Vector3 localScale { get => localScl; set => localScl = value; }
-        public Vector3 localEulerAngles { get => localRot.eulerAngles; set => localRot = Quaternion.Euler(value); }
 
         public Quaternion rotation
         {
             get => parentT == null ? localRot : parentT.rotation * localRot;
             set => localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale
         {
             get { var s = parentT == null ? Vector3.one : parentT.lossyScale; return Vector3.Scale(s, localScl); }
@@ -116,7 +111,6 @@ namespace UnityEngine
             return new Vector3(l.x / NZ(s.x), l.y / NZ(s.y), l.z / NZ(s.z));
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right => rotation * Vector3.right;
@@ -135,7 +129,6 @@ namespace UnityEngine
             var q = Quaternion.Euler(euler);
             if (relativeTo == Space.Self) localRot = localRot * q; else rotation = q * rotation;
         }
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
         {
             var q = Quaternion.AngleAxis(angle, axis);
@@ -145,7 +138,6 @@ namespace UnityEngine
         {
             position += relativeTo == Space.Self ? TransformDirection(t) : t;
         }
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
     }
 
     public sealed class RectTransform : Transform

@@ -96,13 +96,9 @@ namespace UnityEngine.EventSystems
         public Vector2 delta;
         public GameObject pointerPress;
         public RaycastResult pointerCurrentRaycast;
-        public int pointerId;
     }
 
-    public class EventSystem : MonoBehaviour
-    {
-        public static EventSystem current => FindObjectOfType<EventSystem>();
-    }
+    public class EventSystem : MonoBehaviour { }
 
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
@@ -180,7 +176,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
         /// <summary>Whether a pointer may use it now: interactable, active and enabled.</summary>
         public virtual bool IsInteractable() => interactable && isActiveAndEnabled;
     }
@@ -228,13 +223,8 @@ namespace UnityEngine.UI
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
-        public float spacing;
         public bool childControlWidth;
-        public bool childControlHeight;
-        public bool childForceExpandWidth = true;
-        public bool childForceExpandHeight = true;
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 }
