@@ -263,8 +263,6 @@ namespace Tests
         {
             var s = Session.InGame();
             QuietSpawners();
-            int screens = 0;
-            GameState.instance.Dead += () => screens++;
             Player.Health = 0;
             Assert.True(s.Active("Canvas/GameOverScreen"));
             Assert.Equal(0, Time.timeScale);

@@ -23,9 +23,6 @@ namespace UnityEngine
         public static readonly Dictionary<string, Action> SceneBuilders = new Dictionary<string, Action>();
         /// <summary>User layer names; layer 8 is the first.</summary>
         public static readonly List<string> LayerNames = new List<string>();
-        public static string ActiveSceneName { get; private set; } = "";
-        /// <summary>Raised after each frame (for the host's own bookkeeping).</summary>
-        public static event Action FrameEnded;
 
         internal static void Register(GameObject go)
         {
@@ -254,7 +251,6 @@ namespace UnityEngine
             endOfFrameDestroys.Clear();
             foreach (var o in list) DestroyNow(o);
             SceneManager.Advance();
-            FrameEnded?.Invoke();
         }
 
         static void RunStarts()
@@ -292,7 +288,6 @@ namespace UnityEngine
             foreach (var g in objects.Where(g => g.transform.parent == null && !g.dontDestroy).ToList()) DestroyNow(g);
             if (!SceneBuilders.TryGetValue(name, out var builder)) throw new ArgumentException("No scene named " + name);
             sceneId++;
-            ActiveSceneName = name;
             Time.timeSinceLevelLoad = 0;
             Debug.Output("[scene] loaded " + name);
             BeginBuild();
@@ -315,7 +310,6 @@ namespace UnityEngine
             AudioListener.volume = 1;
             QualitySettings.SetQualityLevel(QualitySettings.names.Length - 1);
             Application.quitting = false;
-            ActiveSceneName = "";
         }
 
         /// <summary>A listener wired in the editor: calls the named method on the target; Instantiate re-points it.</summary>

@@ -195,7 +195,6 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static string identifier => "com.vallatra.game";
         internal static bool quitting;
-        public static bool QuitRequested => quitting;
         public static void OpenURL(string url) => Debug.Output("[url] " + url);
         /// <summary>Sends OnApplicationQuit to every live object, then marks the program as ending.</summary>
         public static void Quit()
@@ -273,17 +272,10 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         static string pendingName;
         static AsyncOperation pending;
-
-        public static Scene GetActiveScene() => new Scene { name = EngineHost.ActiveSceneName };
 
         /// <summary>Loads over a few frames: progress climbs to 0.9, then the old scene goes and the new one is built.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName)

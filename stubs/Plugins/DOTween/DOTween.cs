@@ -196,25 +196,22 @@ namespace DG.Tweening
 
         public static Tweener DOScaleX(this Transform target, float endValue, float duration)
         {
-            return TweenRunner.Add(new ValueTweener<float>(target,
-                () => target.localScale.x,
-                v =>
-                {
-                    Vector3 scale = target.localScale;
-                    scale.x = v;
-                    target.localScale = scale;
-                },
-                Mathf.Lerp, endValue, duration));
+            return DOScaleAxis(target, 0, endValue, duration);
         }
 
         public static Tweener DOScaleY(this Transform target, float endValue, float duration)
         {
+            return DOScaleAxis(target, 1, endValue, duration);
+        }
+
+        private static Tweener DOScaleAxis(Transform target, int axis, float endValue, float duration)
+        {
             return TweenRunner.Add(new ValueTweener<float>(target,
-                () => target.localScale.y,
+                () => target.localScale[axis],
                 v =>
                 {
                     Vector3 scale = target.localScale;
-                    scale.y = v;
+                    scale[axis] = v;
                     target.localScale = scale;
                 },
                 Mathf.Lerp, endValue, duration));
