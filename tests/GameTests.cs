@@ -271,5 +271,31 @@ namespace Tests
             Assert.Equal(1, Time.timeScale);
             Assert.False(s.Active("Canvas/GameOverScreen"));
         }
+
+        [Fact]
+        public void EnergyHealthXpAndFoodKeepTheirRules()
+        {
+            var s = Session.InGame();
+            QuietSpawners();
+            Player.Energy = -5;
+            Assert.Equal(0, Player.Energy);
+            Player.Energy = 500;
+            Assert.Equal(Player.MaxEnergy, Player.Energy);
+            Player.Health = 500;
+            Assert.Equal(Player.MaxHealth, Player.Health);
+
+            // One level a call, the rest carried; past the table each level adds 6900.
+            var stats = new VallaTra.Skills.SkillData.CharacterSkills("Test", VallaTra.Skills.SkillData.CharType.Baby, VallaTra.Skills.SkillData.Gender.Male);
+            stats.AddXp(400);
+            Assert.Equal((2, 300), (stats.Level, stats.CurrentXp));
+            Assert.Equal(20700, new VallaTra.Skills.SkillData.CharacterSkills(0, "Old", 0, 0, 0, 0, 21, 0).NeedXpForLevelUp);
+
+            // A hunter chance above one gives one more food, above two another.
+            Player.GetComponent<VallaTra.Menu.Upgrades.PlayerUpgrades>().currentHunterChanceToGetMoreFood = 2.5f;
+            var wolf = SpawnBot<AnimalBot>("Wolf", new Vector3(0, 0, 1.8f));
+            wolf.CurrHealth = 0.5f;
+            s.Run("wait 0.04", "press Fire1", "wait 0.1", "click Canvas/HUD/PickUpFood");
+            Assert.Equal(3, Singleton<GameData>.Instance.moneyData.Food);
+        }
     }
 }
