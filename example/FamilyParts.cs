@@ -22,15 +22,7 @@ namespace Example
             p.Prefabs.Add(Relative("Consort", true));
             p.Prefabs.Add(Relative("Baby", false));
 
-            var spawner = Obj("LevelDependentSpawner").Add<LevelDependentSpawner>().Set("consortName", "Consort");
-            spawner.maxObjectCount = 0;
-            spawner.spawnTime = 3;
-            spawner.spawnMinRadius = 10;
-            spawner.spawnMaxRadius = 25;
-            spawner.spawnDestroyRadius = 80;
-            spawner.popup = p.Popups;
-            spawner.raycastMask = 1 << GameScene.GroundLayer;
-            spawner.allowToSpawnMask = 1 << GameScene.GroundLayer;
+            GameScene.Spawner(Obj("LevelDependentSpawner").Add<LevelDependentSpawner>().Set("consortName", "Consort"), p, 0, 10, 25);
 
             var messageBox = UI("FamilyMessage", p.Canvas, false).transform;
             var message = Obj("FamilyMessageText", p.Canvas).Add<GUITextFadeOut>()

@@ -335,17 +335,23 @@ namespace Example
             return go;
         }
 
+        /// <summary>A bot spawner's settings: one bot every 3 s up to max, between the radii, on the ground, back to the pool beyond 80.</summary>
+        public static T Spawner<T>(T spawner, Parts p, int max, float minRadius, float maxRadius) where T : Spawner
+        {
+            spawner.maxObjectCount = max;
+            spawner.spawnTime = 3;
+            spawner.spawnMinRadius = minRadius;
+            spawner.spawnMaxRadius = maxRadius;
+            spawner.spawnDestroyRadius = 80;
+            spawner.popup = p.Popups;
+            spawner.raycastMask = 1 << GroundLayer;
+            spawner.allowToSpawnMask = 1 << GroundLayer;
+            return spawner;
+        }
+
         static void Spawners(Parts p)
         {
-            var bots = Obj("BotController").Add<BotController>().Set("botNames", new[] { "Wolf", "Deer", "Boar" });
-            bots.maxObjectCount = 4;
-            bots.spawnTime = 3;
-            bots.spawnMinRadius = 15;
-            bots.spawnMaxRadius = 40;
-            bots.spawnDestroyRadius = 80;
-            bots.popup = p.Popups;
-            bots.raycastMask = 1 << GroundLayer;
-            bots.allowToSpawnMask = 1 << GroundLayer;
+            Spawner(Obj("BotController").Add<BotController>().Set("botNames", new[] { "Wolf", "Deer", "Boar" }), p, 4, 15, 40);
 
             var items = Obj("ItemController").Add<ItemController>();
             items.bots = new[] { "Coin", "HealthPack" };

@@ -56,7 +56,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        static readonly Dictionary<int, string> names = new Dictionary<int, string>();
         [NonSerialized] Dictionary<int, object> values = new Dictionary<int, object>();
         /// <summary>Animation events: parameter hash to the message its state sends (set by the host).</summary>
         internal Dictionary<int, string> events = new Dictionary<int, string>();
@@ -66,7 +65,6 @@ namespace UnityEngine
         {
             int h = 0;
             foreach (char ch in name) h = unchecked(h * 31 + ch);
-            names[h] = name;
             return h;
         }
 

@@ -104,7 +104,6 @@ namespace UnityEngine
         {
             foreach (var f in SerializedFields(src.GetType()))
             {
-                if (f.DeclaringType == typeof(Component)) continue;
                 var v = CopyValue(f.GetValue(src), f.FieldType, map, f.DeclaringType.Assembly == engine);
                 if (v is Skip) continue;
                 f.SetValue(dst, v);

@@ -302,7 +302,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var g in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
-            objects.Clear(); endOfFrameDestroys.Clear(); timedDestroys.Clear();
+            objects.Clear(); endOfFrameDestroys.Clear(); timedDestroys.Clear(); pressed.Clear();
             building = 0;
             Time.Reset();
             SceneManager.Reset();
@@ -380,8 +380,6 @@ namespace UnityEngine
             cache[(type, name)] = m;
             return m;
         }
-
-        internal static bool Has(MonoBehaviour mb, string name) => Find(mb.GetType(), name) != null;
 
         internal static void Invoke(MonoBehaviour mb, string name, object arg)
         {

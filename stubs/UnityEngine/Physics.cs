@@ -239,7 +239,7 @@ namespace UnityEngine
             var rb = self.attachedRigidbody;
             if (rb != null && rb.gameObject != self.gameObject) targets.AddRange(rb.gameObject.GetComponents<MonoBehaviour>());
             foreach (var mb in targets)
-                if (mb.isActiveAndEnabled || Messages.Has(mb, message) && mb.gameObject.activeInHierarchy) Messages.Invoke(mb, message, other);
+                Messages.Invoke(mb, message, other);
         }
 
         /// <summary>A falling body stops on top of a solid collider it passes into.</summary>
