@@ -59,6 +59,7 @@ namespace Example
             p.Time = Obj("GameTimeController").Add<GameTimeController>();
             Camera(p);
             Player(p);
+            SecondCharacter();
             Sounds();
             p.Popups = Obj("PopupController").Add<PopupController>();
             p.Popups.gameCamera = p.Camera;
@@ -104,18 +105,8 @@ namespace Example
             go.Add<PlayerUpgrades>();
             Obj("Mesh", go.transform).Add<SkinnedMeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "playerSkin" };
 
-            // The second controller (ItemController's player): stats, input, animator states and a damager.
-            go.Add<CharacterStats>().Set("health", 20f).Set("maxHealth", 20f).Set("speed", 1f)
-                .Set("rotationSpeed", 90f).Set("damage", 1f).Set("jumpForce", 200f);
-            go.Add<ChracterAnimator>();
-            go.Add<PlayerInput>();
-            var feet = Obj("GroundCheck", go.transform).transform;
-            feet.localPosition = new Vector3(0, 0.05f, 0);
-            var damagerGo = Obj("Damager", go.transform);
-            damagerGo.transform.localPosition = new Vector3(0, 0.5f, 1.2f);
-            Trigger(damagerGo, new Vector3(1.2f, 1, 1.2f));
-            damagerGo.Add<CharacterDamager>().Set("character", go.transform).Set("weaponMultiplierDamage", 1.5f);
-            go.Add<Character>().Set("groundMask", (LayerMask)(1 << GroundLayer)).Set("checkGroundPos", new[] { feet });
+            // ItemController's player: a Character with no input, no damager and no ground probes, so it does nothing.
+            go.Add<Character>().Set("checkGroundPos", new Transform[0]);
 
             // The bone path the family and quests look up, with the bite trigger on the jaw and two paws.
             var t = go.transform;
@@ -140,6 +131,27 @@ namespace Example
             destroyer.transform.localPosition = new Vector3(0, 0.5f, 0.9f);
             Trigger(destroyer, new Vector3(1, 1, 0.6f));
             destroyer.Add<Destroyer>().Set("explosionForce", 400f);
+        }
+
+        /// <summary>The second controller on its own object beside the player's start, driven by the same input.</summary>
+        static void SecondCharacter()
+        {
+            var go = Obj("Character", new Vector3(-4, 0, 0));
+            var body = go.Add<BoxCollider>();
+            body.center = new Vector3(0, 0.5f, 0);
+            go.Add<Rigidbody>().mass = 40;
+            go.Add<Animator>();
+            go.Add<CharacterStats>().Set("health", 20f).Set("maxHealth", 20f).Set("speed", 1f)
+                .Set("rotationSpeed", 90f).Set("damage", 1f).Set("jumpForce", 200f);
+            go.Add<ChracterAnimator>();
+            go.Add<PlayerInput>();
+            var feet = Obj("GroundCheck", go.transform).transform;
+            feet.localPosition = new Vector3(0, 0.05f, 0);
+            var damagerGo = Obj("Damager", go.transform);
+            damagerGo.transform.localPosition = new Vector3(0, 0.5f, 1.2f);
+            Trigger(damagerGo, new Vector3(1.2f, 1, 1.2f));
+            damagerGo.Add<CharacterDamager>().Set("character", go.transform).Set("weaponMultiplierDamage", 1.5f);
+            go.Add<Character>().Set("groundMask", (LayerMask)(1 << GroundLayer)).Set("checkGroundPos", new[] { feet });
         }
 
         static BoxCollider Trigger(GameObject go, Vector3 size)

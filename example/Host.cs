@@ -191,7 +191,11 @@ namespace Example
         {
             var p = t.position;
             var s = string.Format(Inv, "{0} ({1:0.##}, {2:0.##}, {3:0.##})", PathOf(t), p.x, p.y, p.z);
+            var r = t.rotation.eulerAngles;
+            var rot = string.Format(Inv, " rot=({0:0.#}, {1:0.#}, {2:0.#})", r.x, r.y, r.z);
+            if (rot != " rot=(0, 0, 0)") s += rot;
             var go = t.gameObject;
+            if (t is RectTransform rt && rt.anchorMax != rt.anchorMin) s += string.Format(Inv, " anchorMax=({0:0.##}, {1:0.##})", rt.anchorMax.x, rt.anchorMax.y);
             var text = go.GetComponent<Text>();
             if (text != null) s += " text=\"" + text.text + "\"";
             var button = go.GetComponent<Button>();

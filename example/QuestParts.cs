@@ -143,7 +143,9 @@ namespace Example
             planter.localizationText = "questPlaceItem";
             planter.button = button;
             planter.buttonText = Text(button.transform, "Text");
-            planter.instantiateObj = EngineHost.MakeAsset(Obj("Sprout"));
+            var sprout = Obj("Sprout");
+            sprout.Add<VallaTra.Utils.TimeDestroyer>().Set("destroyTime", 5f);
+            planter.instantiateObj = EngineHost.MakeAsset(sprout);
             var field = Trigger("Field", root.transform, new Vector3(0, 0.5f, -15), 6);
             field.Add<QuestOnTriggerActivateObject>().Set("canvas", planter);
             field.Add<ActiveArrowTarget>();

@@ -49,7 +49,8 @@ namespace Tests
             wolf.spawner = Object.FindObjectOfType<BotController>();
             wolf.CurrHealth = 30;
             s.Run("wait 0.04", "press Fire1", "wait 3");
-            Assert.True(wolf.CurrHealth < 30 - 2.5f);
+            // Less than the player's one bite alone leaves: the consort joins in.
+            Assert.True(wolf.CurrHealth < 30 - 1);
 
             Skills.characters.Add(new SkillData.CharacterSkills("Pup", SkillData.CharType.Baby, SkillData.Gender.Male));
             Singleton<GameData>.Instance.saveData.Save();

@@ -168,6 +168,7 @@ namespace Tests
             s.Run("down Canvas/CustomizationMenu/Container/RotateRight", "wait 0.5");
             float turned = model.rotation.eulerAngles.y;
             Assert.True(turned > 5);
+            Assert.Contains(" rot=(0, ", s.Run("show CustomizationStage/Model"));
             s.Run("up Canvas/CustomizationMenu/Container/RotateRight", "wait 0.5");
             Assert.Equal(turned, model.rotation.eulerAngles.y, 3);
         }

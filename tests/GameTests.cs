@@ -32,7 +32,8 @@ namespace Tests
             QuietSpawners();
             var start = Player.transform.position;
             s.Run("axis Vertical 1", "wait 1");
-            Assert.True(Player.transform.position.z > start.z + 1);
+            // The trot's 3 units a second.
+            Assert.InRange(Player.transform.position.z - start.z, 2.8f, 3.05f);
             s.Run("axis Vertical 0", "wait 0.2");
             var stopped = Player.transform.position;
             s.Run("wait 1");
@@ -106,14 +107,19 @@ namespace Tests
             string killed = null;
             GameState.instance.BotKill += n => killed = n;
             var wolf = SpawnBot<AnimalBot>("Wolf", new Vector3(0, 0, 1.8f));
-            wolf.Set("health", 1f);
-            wolf.CurrHealth = 1;
+            wolf.Set("health", 2f);
+            wolf.CurrHealth = 2;
+            // One bite a press, of the player's attackStrength (1), with one attack sound.
             s.Run("wait 0.1", "press Fire1", "wait 0.1");
+            Assert.Equal(1, wolf.CurrHealth);
+            Assert.Single(s.Lines, l => l.StartsWith("[sound] cougarAttack"));
+            s.Run("wait 0.5", "press Fire1", "wait 0.1");
             Assert.True(wolf.IsDead);
             Assert.Equal("Wolf", killed);
             Assert.Equal(30, Singleton<GameData>.Instance.skillData.GetPlayerStats().CurrentXp);
             Assert.Equal("15", s.TextAt("Canvas/HUD/Scores"));
             Assert.Contains(Object.FindObjectsOfType<PopupXp>(), p => p.textMesh.text == "30");
+            Assert.Contains("anchorMax=(0.3, 1)", s.Run("show Canvas/HUD/XpBar/Fill"));
             Assert.Contains("[sound] botDie", s.Output);
 
             // A second score within the combo cooldown counts twice.

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J30, the second character controller, and J31, the small parts.</summary>
+    /// <summary>The second character controller and the small parts.</summary>
     public class PartsTests
     {
         [Fact]
@@ -17,15 +17,18 @@ namespace Tests
         {
             var s = Session.InGame();
             Session.QuietSpawners();
-            var character = UnityEngine.Object.FindObjectOfType<ItemController>().player;
-            Assert.Same(GameState.instance.player.gameObject, character.gameObject);
+            var character = Host.Resolve("Character").GetComponent<Character>();
             var stats = character.GetComponent<CharacterStats>();
 
             character.GetHit(null, 3);
             Assert.Equal(17, stats.Health);
             Assert.Contains("[sound] get_hit", s.Output);
 
-            s.Run("press Jump", "wait 0.1");
+            var start = character.transform.position;
+            s.Run("axis Vertical 1", "wait 1", "axis Vertical 0");
+            Assert.True(character.transform.position.z > start.z + 0.5f);
+
+            s.Run("wait 1", "press Jump", "wait 0.1");
             Assert.True(character.transform.position.y > 0.2f);
             s.Run("wait 2");
             Assert.True(character.grounded);
@@ -34,27 +37,19 @@ namespace Tests
             wolf.spawner = UnityEngine.Object.FindObjectOfType<BotController>();
             wolf.CurrHealth = 10;
             s.Run("wait 0.04", "press Fire1", "wait 0.1");
-            // The bite (attackStrength 1) and the damager's stroke (damage 1 x weaponMultiplierDamage 1.5).
-            Assert.Equal(7.5f, wolf.CurrHealth);
+            // Damage 1 x weaponMultiplierDamage 1.5.
+            Assert.Equal(8.5f, wolf.CurrHealth);
             Assert.Contains("[sound] robotAttack", s.Output);
         }
 
         [Fact]
-        public void CameraSettingsAndTimeDestroyerDoTheirWork()
+        public void CameraSettingsAreSet()
         {
-            var s = Session.InGame();
+            Session.InGame();
             var camera = Camera.main;
             Assert.Equal(120, camera.farClipPlane);
-            Assert.Equal(32, camera.layerCullDistances.Length);
-
-            var go = new GameObject("Temporary");
-            go.SetActive(false);
-            go.AddComponent<TimeDestroyer>().Set("destroyTime", 1f);
-            go.SetActive(true);
-            s.Run("wait 0.9");
-            Assert.True(go != null);
-            s.Run("wait 0.2");
-            Assert.True(go == null);
+            var distances = typeof(CameraCullDistances).GetField("distances", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.Same(distances.GetValue(camera.GetComponent<CameraCullDistances>()), camera.layerCullDistances);
         }
 
         [Fact]

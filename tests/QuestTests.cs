@@ -52,7 +52,7 @@ namespace Tests
             Data.upgradeData.GetUpgradeByName("economyUpgrName").CurrentUpgradeLevel = 3;
             s.Run("move Player 0 0 0", "wait 0.1", "move Player @QuestGiver", "wait 0.1", "click Canvas/QuestProposal/Accept", "wait 1.3");
             Assert.Equal("Items found: 0/3", Mission(s));
-            Assert.Equal(1, Object.FindObjectsOfType<QuestGiver>().Length);
+            Assert.Single(Object.FindObjectsOfType<QuestGiver>());
             Assert.NotNull(Host.Resolve("QuestMushrooms(Clone)"));
             Assert.True(s.Active("Player/QuestArrow/Arrow"));
 
@@ -83,7 +83,9 @@ namespace Tests
             s = Start(Race);
             Assert.Equal(new Vector3(50, 0, 0), Player.transform.position);
             Assert.False(Player.GetComponent<MalbersInput>().enabled);
-            s.Run("wait 3.1");
+            s.Run("axis Vertical 1", "wait 1", "axis Vertical 0");
+            Assert.Equal(new Vector3(50, 0, 0), Player.transform.position);
+            s.Run("wait 2.1");
             Assert.True(Player.GetComponent<MalbersInput>().enabled);
             s.Run("wait 30");
             Assert.True(s.Active("Canvas/QuestLose"));
@@ -193,6 +195,8 @@ namespace Tests
             s.Run("click QuestSeeds(Clone)/SeedCanvas/Plant");
             Assert.Equal("Seeds planted: 1/2", Mission(s));
             Assert.NotNull(Host.Resolve("Sprout(Clone)"));
+            s.Run("wait 5.1");
+            Assert.Null(Host.Resolve("Sprout(Clone)"));
         }
 
         [Fact]
@@ -224,6 +228,7 @@ namespace Tests
             s.Run("wait 2");
             Assert.Equal(start, fox.transform.position);
             Assert.Equal(2.2f, Player.GetComponent<Animal>().walkSpeed.animator);
+            fox.CurrHealth = 1;
             s.Run("move Player 30 0 28.2", "move QuestHunt(Clone)/Fox 30 0 30", "wait 0.04", "press Fire1", "wait 0.04");
             Assert.True(fox.IsDead);
             s.Run("wait 0.1");
