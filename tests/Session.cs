@@ -36,16 +36,13 @@ namespace Tests
             return this;
         }
 
-        /// <summary>Stops the spawners' random bots and items (and takes away those out already) so a test sets its own.</summary>
+        /// <summary>Stops the spawners' random bots and items (and takes away those out already, outside the pool, so a
+        /// test's own bots come new from their prefabs) so a test sets its own.</summary>
         public static void QuietSpawners()
         {
-            var bots = UnityEngine.Object.FindObjectOfType<VallaTra.Game.BotController>();
-            bots.maxObjectCount = 0;
+            UnityEngine.Object.FindObjectOfType<VallaTra.Game.BotController>().maxObjectCount = 0;
             foreach (var bot in UnityEngine.Object.FindObjectsOfType<VallaTra.Game.AnimalBotBase>())
-            {
-                bots.ReturnInPull(bot);
-                UnityEngine.Object.DestroyImmediate(bot.gameObject);
-            }
+                UnityEngine.Object.Destroy(bot.gameObject);
             UnityEngine.Object.FindObjectOfType<VallaTra.Game.ItemController>().Set("maxCount", 0);
         }
 

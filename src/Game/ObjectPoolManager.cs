@@ -35,7 +35,6 @@ namespace VallaTra.Game
             List<GameObject> free;
             if (pooled.TryGetValue(key, out free))
             {
-                free.RemoveAll(o => o == null);
                 if (free.Count > 0)
                 {
                     GameObject reused = free[free.Count - 1];
@@ -50,12 +49,7 @@ namespace VallaTra.Game
                     return reused;
                 }
             }
-            GameObject prefab = prefabs.Find(p => p != null && p.name == key);
-            if (prefab == null)
-            {
-                Debug.LogError("ObjectPoolManager: no prefab named " + key);
-                return null;
-            }
+            GameObject prefab = prefabs.Find(p => p.name == key);
             GameObject made = position.HasValue ? Instantiate(prefab, position.Value, rotation) : Instantiate(prefab);
             made.name = key;
             made.SetActive(true);
@@ -64,8 +58,6 @@ namespace VallaTra.Game
 
         public void Release(GameObject obj)
         {
-            if (obj == null)
-                return;
             obj.SetActive(false);
             List<GameObject> free;
             if (!pooled.TryGetValue(obj.name, out free))

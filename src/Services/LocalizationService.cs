@@ -9,7 +9,7 @@ namespace VallaTra
     /// </summary>
     public class LocalizationService : Singleton<LocalizationService>
     {
-        [SerializeField] private string resourceName = "localization";
+        private const string resourceName = "localization";
 
         private readonly Dictionary<string, string> texts = new Dictionary<string, string>();
 
@@ -19,17 +19,12 @@ namespace VallaTra
             if (Instance != this)
                 return;
             var asset = Resources.Load<TextAsset>(resourceName);
-            if (asset == null)
-            {
-                Debug.LogError("Localization file not found: " + resourceName);
-                return;
-            }
             string[,] grid = CSVReader.SplitCsvGrid(asset.text);
             for (int row = 0; row < grid.GetLength(1); row++)
             {
                 string key = grid[0, row];
                 if (key != null)
-                    texts[key] = grid.GetLength(0) > 1 ? grid[1, row] ?? "" : "";
+                    texts[key] = grid[1, row];
             }
         }
 
@@ -39,7 +34,7 @@ namespace VallaTra
         public string GetTextByKey(string key)
         {
             string text;
-            return key != null && texts.TryGetValue(key, out text) ? text : key;
+            return texts.TryGetValue(key, out text) ? text : key;
         }
     }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine.AI
         public float speed = 3.5f;
         public float stoppingDistance;
         public bool updatePosition = true;
-        public bool updateRotation = true;
         [NonSerialized] bool stopped;
         [NonSerialized] bool hasDestination;
         [NonSerialized] Vector3 target;
@@ -90,7 +89,7 @@ namespace UnityEngine.AI
             currentVelocity = step / dt;
             if (updatePosition) transform.position = pos + step;
             Vector3 flat = Flat(to);
-            if (updateRotation && flat.sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(flat);
+            if (flat.sqrMagnitude > 1e-6f) transform.rotation = Quaternion.LookRotation(flat);
         }
     }
 }

@@ -19,31 +19,19 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1;
         public float pitch = 1;
-        public bool loop;
         [NonSerialized] float busyUntil = -1;
 
-        /// <summary>Busy for the clip's length in real time after Play.</summary>
+        /// <summary>Busy for the clip's length in real time after PlayOneShot.</summary>
         public bool isPlaying => isActiveAndEnabled && Time.realtimeSinceStartup < busyUntil;
 
-        public void Play()
-        {
-            if (clip == null) return;
-            busyUntil = loop ? float.PositiveInfinity : Time.realtimeSinceStartup + clip.length;
-            Print(clip, volume);
-        }
-
-        public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1);
         public void PlayOneShot(AudioClip c, float volumeScale)
         {
             if (c == null) return;
             busyUntil = Math.Max(busyUntil, Time.realtimeSinceStartup + c.length);
             Print(c, volume * volumeScale);
         }
-
-        public void Stop() { busyUntil = -1; }
 
         void Print(AudioClip c, float v)
         {
@@ -84,12 +72,11 @@ namespace UnityEngine
         public void SetBool(string name, bool v) => Set(StringToHash(name), v);
         public void SetBool(int id, bool v) => Set(id, v);
         public void SetTrigger(int id) => Set(id, true);
-        public float GetFloat(int id) => Values.TryGetValue(id, out var v) && v is float f ? f : 0;
         public bool GetBool(int id) => Values.TryGetValue(id, out var v) && v is bool b && b;
     }
 
     /// <summary>The Android bridge: a device call is printed (a toast prints its text).</summary>
-    public class AndroidJavaClass : IDisposable
+    public class AndroidJavaClass
     {
         readonly string className;
         public AndroidJavaClass(string className) { this.className = className; }
@@ -97,6 +84,5 @@ namespace UnityEngine
         {
             Debug.Output("[android] " + className + "." + method + "(" + string.Join(", ", args.Select(a => a is string s ? "\"" + s + "\"" : Convert.ToString(a, CultureInfo.InvariantCulture))) + ")");
         }
-        public void Dispose() { }
     }
 }

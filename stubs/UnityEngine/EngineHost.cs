@@ -225,7 +225,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += dt;
             Time.realtimeSinceStartup += dt;
             Time.timeSinceLevelLoad += Time.deltaTime;
 
@@ -336,7 +335,7 @@ namespace UnityEngine
 
         public static void PointerDown(GameObject go, Vector2 position)
         {
-            var data = new PointerEventData(null) { position = position, pressPosition = position, pointerPress = go, pointerCurrentRaycast = new RaycastResult { gameObject = go } };
+            var data = new PointerEventData(null) { position = position };
             pressed[go] = data;
             foreach (var h in Handlers<IPointerDownHandler>(go)) h.OnPointerDown(data);
         }
@@ -344,7 +343,6 @@ namespace UnityEngine
         public static void Drag(GameObject go, Vector2 position)
         {
             if (!pressed.TryGetValue(go, out var data)) { PointerDown(go, go.transform.position); data = pressed[go]; }
-            data.delta = position - data.position;
             data.position = position;
             foreach (var h in Handlers<IDragHandler>(go)) h.OnDrag(data);
         }

@@ -33,13 +33,9 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, null, null);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Clone(original, parent, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, null, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, position, rotation);
-        public static Object Instantiate(Object original) => Cloner.Clone(original, null, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, null, position, rotation);
 
         public static void Destroy(Object obj) => EngineHost.QueueDestroy(obj, 0);
         public static void Destroy(Object obj, float t) => EngineHost.QueueDestroy(obj, t);
-        public static void DestroyImmediate(Object obj) => EngineHost.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -50,7 +46,6 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => EngineHost.FindObjects(type).FirstOrDefault() as Object;
         public static T[] FindObjectsOfType<T>() where T : Object => EngineHost.FindObjects(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => EngineHost.FindObjects(type).Cast<Object>().ToArray();
     }
 
     public class ScriptableObject : Object
@@ -78,7 +73,6 @@ namespace UnityEngine
         int layerValue;
         public int layer { get => layerValue; set => layerValue = value; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
@@ -119,8 +113,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             if (type.Namespace == "UnityEngine.UI" && !(transform is RectTransform)) ConvertToRect();
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
@@ -184,7 +177,6 @@ namespace UnityEngine
             }
             return default;
         }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -225,10 +217,6 @@ namespace UnityEngine
             co.finished = true;
             coroutines.Remove(co);
         }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in coroutines.Where(c => c.Runs(routine)).ToList()) StopCoroutine(co);
-        }
         public void StopAllCoroutines()
         {
             foreach (var co in coroutines) co.finished = true;
@@ -239,8 +227,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1;
+        public Type m_Type0;
         public RequireComponent(Type t) { m_Type0 = t; }
-        public RequireComponent(Type t, Type t2) { m_Type0 = t; m_Type1 = t2; }
     }
 }

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Impulse }
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public struct Bounds
@@ -64,16 +64,9 @@ namespace UnityEngine
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (isKinematic) return;
-            switch (mode)
-            {
-                case ForceMode.Impulse: velocity += force / mass; break;
-                case ForceMode.VelocityChange: velocity += force; break;
-                case ForceMode.Acceleration: velocity += force * Time.deltaTime; break;
-                default: velocity += force / mass * Time.deltaTime; break;
-            }
+            if (!isKinematic) velocity += force / mass;
         }
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
     }
@@ -93,7 +86,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
         public Transform transform => collider != null ? collider.transform : null;
@@ -123,24 +115,22 @@ namespace UnityEngine
             foreach (var c in Colliders())
             {
                 if (!InMask(c, layerMask) || (c.isTrigger && !HitsTriggers(q))) continue;
-                if (RayBox(origin, direction, c.bounds, out float d, out Vector3 n) && d <= maxDistance && d < best)
+                if (RayBox(origin, direction, c.bounds, out float d) && d <= maxDistance && d < best)
                 {
                     best = d;
-                    hit = new RaycastHit { point = origin + direction * d, normal = n, distance = d, collider = c };
+                    hit = new RaycastHit { point = origin + direction * d, distance = d, collider = c };
                 }
             }
             return best < float.PositiveInfinity;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal) => Raycast(origin, direction, out _, maxDistance, layerMask, q);
 
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
             => Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
 
-        static bool RayBox(Vector3 o, Vector3 d, Bounds b, out float dist, out Vector3 normal)
+        static bool RayBox(Vector3 o, Vector3 d, Bounds b, out float dist)
         {
             float tmin = 0, tmax = float.PositiveInfinity;
-            normal = Vector3.zero; dist = 0;
+            dist = 0;
             Vector3 mn = b.min, mx = b.max;
             for (int i = 0; i < 3; i++)
             {
@@ -150,9 +140,8 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (mn[i] - o[i]) / d[i], t2 = (mx[i] - o[i]) / d[i];
-                float sign = -1;
-                if (t1 > t2) { var t = t1; t1 = t2; t2 = t; sign = 1; }
-                if (t1 > tmin) { tmin = t1; normal = Vector3.zero; normal[i] = sign; }
+                if (t1 > t2) { var t = t1; t1 = t2; t2 = t; }
+                tmin = Math.Max(tmin, t1);
                 tmax = Math.Min(tmax, t2);
                 if (tmin > tmax) return false;
             }

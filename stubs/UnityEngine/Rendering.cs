@@ -35,10 +35,6 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
-
-
-
-
     public class Material : Object
     {
         public Color color = Color.white;
@@ -97,17 +93,14 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-
     public class Light : Behaviour { }
 
     public class ParticleSystem : Component
     {
         [NonSerialized] bool playing;
         public bool isPlaying => playing;
-        public void Play() => Play(true);
-        public void Play(bool withChildren) { playing = true; }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren) { playing = false; }
+        public void Play() { playing = true; }
+        public void Stop() { playing = false; }
     }
 
     public class Camera : Behaviour

@@ -25,8 +25,6 @@ namespace UnityEngine
             stack.Push(routine);
         }
 
-        internal bool Runs(IEnumerator routine) => stack.Contains(routine);
-
         internal bool Ready()
         {
             switch (waitingFor)
@@ -99,7 +97,6 @@ namespace UnityEngine
     {
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public static class Time
@@ -107,7 +104,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; internal set; }
@@ -118,7 +114,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             // frameCount goes on counting, so input recorded for an old frame never matches a new one.
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = timeSinceLevelLoad = 0;
+            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = timeSinceLevelLoad = 0;
             timeScale = 1;
             fixedDeltaTime = 0.02f;
         }
@@ -131,7 +127,6 @@ namespace UnityEngine
         /// <summary>Where log lines go; standard output unless the host points it elsewhere.</summary>
         public static Action<string> Output = s => Console.WriteLine(s);
         public static void Log(object message) => Output("[log] " + message);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogError(object message) => Output("[error] " + message);
         public static void LogException(Exception e) => Output("[exception] " + e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
     }
@@ -261,7 +256,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     public abstract class PropertyAttribute : Attribute { }
-    public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
     public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
     public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
@@ -290,7 +285,6 @@ namespace UnityEngine.SceneManagement
         {
             if (pending == null) return;
             if (pending.progress < 0.9f) { pending.progress = Mathf.Min(0.9f, pending.progress + 0.3f); return; }
-            if (!pending.allowSceneActivation) return;
             var op = pending; var name = pendingName;
             pending = null; pendingName = null;
             EngineHost.LoadScene(name);

@@ -83,19 +83,10 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem) { }
     }
 
-    public struct RaycastResult
-    {
-        public GameObject gameObject;
-    }
-
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position;
-        public Vector2 pressPosition;
-        public Vector2 delta;
-        public GameObject pointerPress;
-        public RaycastResult pointerCurrentRaycast;
     }
 
     public class EventSystem : MonoBehaviour { }
@@ -106,7 +97,7 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag }
+    public enum EventTriggerType { PointerDown, PointerUp }
 
     public class UIBehaviour : MonoBehaviour
     {
@@ -114,13 +105,13 @@ namespace UnityEngine.EventSystems
     }
 
     /// <summary>Runs its entries' callbacks for the pointer events it receives.</summary>
-    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IDragHandler
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
         [Serializable]
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerClick;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
@@ -132,8 +123,6 @@ namespace UnityEngine.EventSystems
         }
         public virtual void OnPointerDown(PointerEventData eventData) => Execute(EventTriggerType.PointerDown, eventData);
         public virtual void OnPointerUp(PointerEventData eventData) => Execute(EventTriggerType.PointerUp, eventData);
-        public virtual void OnPointerClick(PointerEventData eventData) => Execute(EventTriggerType.PointerClick, eventData);
-        public virtual void OnDrag(PointerEventData eventData) => Execute(EventTriggerType.Drag, eventData);
     }
 }
 
@@ -148,15 +137,12 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic { }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
     public class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
         public Font font;
         public int fontSize = 14;
-        public TextAnchor alignment;
     }
 
     public class Image : MaskableGraphic

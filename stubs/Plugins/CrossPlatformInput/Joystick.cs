@@ -6,37 +6,26 @@ using UnityEngine.EventSystems;
 
 namespace UnityStandardAssets.CrossPlatformInput
 {
-    public class Joystick : MonoBehaviour, IPointerUpHandler, IPointerDownHandler, IDragHandler
+    public class Joystick : MonoBehaviour
     {
-        public int MovementRange = 100;
-        public string horizontalAxisName = "Horizontal";
-        public string verticalAxisName = "Vertical";
+        private const int MovementRange = 100;
 
         public Vector3 StartPosition { get; set; }
-
-        private void Start()
-        {
-            StartPosition = transform.position;
-        }
 
         public void OnDrag(PointerEventData data)
         {
             Vector3 offset = new Vector3(data.position.x - StartPosition.x, data.position.y - StartPosition.y, 0f);
             offset = Vector3.ClampMagnitude(offset, MovementRange);
             transform.position = StartPosition + offset;
-            CrossPlatformInputManager.SetAxis(horizontalAxisName, offset.x / MovementRange);
-            CrossPlatformInputManager.SetAxis(verticalAxisName, offset.y / MovementRange);
-        }
-
-        public void OnPointerDown(PointerEventData data)
-        {
+            CrossPlatformInputManager.SetAxis("Horizontal", offset.x / MovementRange);
+            CrossPlatformInputManager.SetAxis("Vertical", offset.y / MovementRange);
         }
 
         public void OnPointerUp(PointerEventData data)
         {
             transform.position = StartPosition;
-            CrossPlatformInputManager.SetAxis(horizontalAxisName, 0f);
-            CrossPlatformInputManager.SetAxis(verticalAxisName, 0f);
+            CrossPlatformInputManager.SetAxis("Horizontal", 0f);
+            CrossPlatformInputManager.SetAxis("Vertical", 0f);
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the DOTween plug-in: scale tweens on transforms and color tweens on UI Text and
 // Image, with the settings the game's scripts chain on them (SetUpdate, SetDelay, SetEase,
 // OnComplete, TweenParams/SetAs). A hidden runner object advances every live tween once a frame.
-// Every ease is played as linear interpolation; the ease value is accepted and kept.
+// Every ease is played as linear interpolation; the ease value is accepted and not used.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,14 +13,7 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear,
         OutElastic
-    }
-
-    public enum LoopType
-    {
-        Restart,
-        Yoyo
     }
 
     public abstract class Tween
@@ -29,8 +22,6 @@ namespace DG.Tweening
         internal float duration;
         internal float delay;
         internal int loops = 1;
-        internal LoopType loopType = LoopType.Restart;
-        internal Ease ease = Ease.Linear;
         internal bool isIndependentUpdate;
         internal TweenCallback onComplete;
 
@@ -61,7 +52,7 @@ namespace DG.Tweening
             elapsed += dt;
             if (duration <= 0)
             {
-                Apply(LoopPosition(loops > 0 ? loops - 1 : 0, 1f));
+                Apply(1f);
                 return true;
             }
             while (elapsed >= duration && (loops < 0 || completedLoops + 1 < loops))
@@ -71,16 +62,11 @@ namespace DG.Tweening
             }
             if (loops >= 0 && elapsed >= duration)
             {
-                Apply(LoopPosition(completedLoops, 1f));
+                Apply(1f);
                 return true;
             }
-            Apply(LoopPosition(completedLoops, elapsed / duration));
+            Apply(elapsed / duration);
             return false;
-        }
-
-        private float LoopPosition(int loopIndex, float position)
-        {
-            return loopType == LoopType.Yoyo && loopIndex % 2 == 1 ? 1f - position : position;
         }
     }
 
@@ -122,21 +108,17 @@ namespace DG.Tweening
     public class TweenParams
     {
         internal int loops = 1;
-        internal LoopType loopType = LoopType.Restart;
-        internal Ease ease = Ease.Linear;
         internal bool isIndependentUpdate;
 
         // loops -1 plays forever.
-        public TweenParams SetLoops(int loops, LoopType loopType = LoopType.Restart)
+        public TweenParams SetLoops(int loops)
         {
             this.loops = loops == 0 ? 1 : loops;
-            this.loopType = loopType;
             return this;
         }
 
         public TweenParams SetEase(Ease ease)
         {
-            this.ease = ease;
             return this;
         }
 
@@ -162,12 +144,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
-        {
-            t.ease = ease;
-            return t;
-        }
-
         // One callback per tween: a later call replaces the earlier one.
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
@@ -178,8 +154,6 @@ namespace DG.Tweening
         public static T SetAs<T>(this T t, TweenParams tweenParams) where T : Tween
         {
             t.loops = tweenParams.loops;
-            t.loopType = tweenParams.loopType;
-            t.ease = tweenParams.ease;
             t.isIndependentUpdate = tweenParams.isIndependentUpdate;
             return t;
         }

@@ -1,13 +1,11 @@
 // Stand-in for the Heyzap ad SDK. No ad service is rebuilt: an incentivized ad is always reported
 // available (the game's own code then decides, by GAMETYPE, between the device toast, the native
-// video call and an immediate reward), and the display listener is kept but no ad ever calls it.
+// video call and an immediate reward); no ad ever calls a display listener.
 namespace Heyzap
 {
     public class HZIncentivizedAd
     {
         public delegate void AdDisplayListener(string state, string tag);
-
-        private static AdDisplayListener displayListener;
 
         public static bool IsAvailable()
         {
@@ -16,7 +14,6 @@ namespace Heyzap
 
         public static void SetDisplayListener(AdDisplayListener listener)
         {
-            displayListener = listener;
         }
     }
 
