@@ -15,8 +15,6 @@ namespace Example
 {
     public static class FamilyParts
     {
-        public static FamilyInfoController Info { get; private set; }
-
         public static void Create(GameScene.Parts p)
         {
             p.Prefabs.Add(Relative("Consort", true));
@@ -44,7 +42,7 @@ namespace Example
             skinMenu.container = skinContainer;
             skinMenu.familySkinElementPrefab = SkinTile();
 
-            Info = Obj("FamilyInfoController").Add<FamilyInfoController>()
+            Obj("FamilyInfoController").Add<FamilyInfoController>()
                 .Set("rectFamily", (RectTransform)window).Set("textMessage", message).Set("familyController", controller)
                 .Set("familyElementPrefab", Row()).Set("familyGameobject", panel.gameObject).Set("container", container)
                 .Set("openButton", Button(p.Hud, "Family", "Family")).Set("closeButton", Button(window, "Close", "X"))

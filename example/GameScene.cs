@@ -36,12 +36,9 @@ namespace Example
             public readonly System.Collections.Generic.List<GameObject> Prefabs = new System.Collections.Generic.List<GameObject>();
         }
 
-        public static Parts Last { get; private set; }
-
         public static void Create()
         {
-            if (EngineHost.LayerNames.Count == 0) EngineHost.LayerNames.AddRange(new[] { "Ground", "Player", "Bot", "Item" });
-            var p = Last = new Parts();
+            var p = new Parts();
 
             var stateGo = Obj("GameState");
             p.State = stateGo.Add<GameState>();

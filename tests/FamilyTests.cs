@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J25 and J26: making a family and the family panel.</summary>
+    /// <summary>Making a family and the family panel.</summary>
     public class FamilyTests
     {
         static SkillData Skills => Singleton<GameData>.Instance.skillData;

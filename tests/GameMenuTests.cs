@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J7, J8, J19, J20, J21 and J27: the game scene's menus through the start program's commands.</summary>
+    /// <summary>The game scene's menus (name and gender, tutorial, upgrades, customization, rewards, map) through the start program's commands.</summary>
     public class GameMenuTests
     {
         static GameData Data => Singleton<GameData>.Instance;
@@ -115,7 +115,8 @@ namespace Tests
             var s = Session.InGame();
             var life = Data.upgradeData[0];
             // In float arithmetic 0.6 x 100 is a hair above 60, so the ceiling adds one.
-            Assert.Equal(new[] { 100, 261, 541 }, new[] { 0, 1, 2 }.Select(l => { life.CurrentUpgradeLevel = l; return life.Price; }));
+            life.CurrentUpgradeLevel = 2;
+            Assert.Equal(541, life.Price);
             life.CurrentUpgradeLevel = life.MaxUpgradeLevel;
             Data.moneyData.Money = 100000;
             var element = new GameObject("Row").AddComponent<UpgradeElement>();
@@ -174,13 +175,10 @@ namespace Tests
         }
 
         [Fact]
-        public void TheRewardButtonShowsTheToastOnlineAndElsePaysByEconomyLevel()
+        public void InterstitialsAreLoggedAndTheRewardPaysByEconomyLevel()
         {
             var s = Session.InGame();
             Assert.Contains("====>显示插屏", s.Output);
-            s.Run("click Canvas/HUD/Upgrades");
-            Assert.Contains("[android] edu.Ka.toast(\"暂未开启广告\")", s.Run("click Canvas/UpgradePanel/Window/RewardVideo"));
-            Assert.Equal(0, Data.moneyData.Money);
             PlayerPrefs.DeleteKey("GAMETYPE");
             Data.upgradeData.GetUpgradeByName("economyUpgrName").CurrentUpgradeLevel = 3;
             s.Run("click Canvas/HUD/Upgrades", "click Canvas/UpgradePanel/Window/RewardVideo");

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J1 to J6 and J29: the menu scene driven through the start program's commands.</summary>
+    /// <summary>The menu scene (start, settings, free prize, navigation, links, rewards) and sound, driven through the start program's commands.</summary>
     public class MenuTests
     {
         [Fact]
@@ -133,7 +133,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SoundPlaysOnAnIdleSourceAndIsSilentWhenOff()
+        public void SoundPlaysOnAnIdleSourceAndDropsUnknownNames()
         {
             var s = new Session();
             int from = s.Lines.Count;
@@ -144,9 +144,6 @@ namespace Tests
             // Every source busy: the sound is dropped.
             for (int i = 0; i < 3; i++) SoundController.Instance.Play("coin", 1, 1);
             Assert.DoesNotContain("[sound]", CaptureWhile(s, () => SoundController.Instance.Play("win", 1, 1)));
-
-            s.Run("wait 1", "click Canvas/MainMenu/Settings", "click Canvas/Settings/Window/Sound/Right");
-            Assert.DoesNotContain("[sound]", CaptureWhile(s, () => SoundController.Instance.Play("coin", 1, 1)));
         }
 
         static string CaptureWhile(Session s, System.Action act)

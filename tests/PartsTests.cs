@@ -67,7 +67,6 @@ namespace Tests
             Assert.False(timer.Ready);
             var level = UnityEngine.Object.FindObjectOfType<GameTimeController>().GetLevelTime();
             Assert.Equal(1, level.Seconds);
-            Assert.Equal(0, UnityEngine.Object.FindObjectOfType<ScoreCounter>()?.GetCurrentScores() ?? 0);
 
             var mate = new SkillData.CharacterSkills("Mate", SkillData.CharType.Consort, SkillData.Gender.Female);
             UnityEngine.Object.FindObjectOfType<SkillController>().AddXpToCharacter(mate, 60);

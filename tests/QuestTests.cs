@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J22 to J24: quests offered by the givers, each level type's goal, and the quest objects.</summary>
+    /// <summary>Quests offered by the givers, each level type's goal, and the quest objects.</summary>
     public class QuestTests
     {
         static GameData Data => Singleton<GameData>.Instance;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>J28: progress written to tiger.dat and read at the next start.</summary>
+    /// <summary>Saving: progress written to tiger.dat and read at the next start.</summary>
     public class SaveTests
     {
         static GameData Data => Singleton<GameData>.Instance;

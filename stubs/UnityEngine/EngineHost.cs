@@ -21,8 +21,6 @@ namespace UnityEngine
 
         /// <summary>Scene builders by scene name; each makes the scene's objects in code, as a saved scene holds them.</summary>
         public static readonly Dictionary<string, Action> SceneBuilders = new Dictionary<string, Action>();
-        /// <summary>User layer names; layer 8 is the first.</summary>
-        public static readonly List<string> LayerNames = new List<string>();
 
         internal static void Register(GameObject go)
         {

@@ -314,17 +314,5 @@ namespace UnityEngine
         public int value;
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public static int NameToLayer(string name)
-        {
-            int i = Array.IndexOf(names, name);
-            return i >= 0 ? i : EngineHost.LayerNames.IndexOf(name) is int j && j >= 0 ? j + 8 : -1;
-        }
-        public static int GetMask(params string[] layers)
-        {
-            int m = 0;
-            foreach (var l in layers) { int i = NameToLayer(l); if (i >= 0) m |= 1 << i; }
-            return m;
-        }
     }
 }
