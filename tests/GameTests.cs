@@ -156,6 +156,24 @@ namespace Tests
         }
 
         [Fact]
+        public void AnEatenBotBackFromThePoolIsHitOnlyByWhatTouchesIt()
+        {
+            var s = Session.InGame();
+            QuietSpawners();
+            var wolf = SpawnBot<AnimalBot>("Wolf", new Vector3(0, 0, 1.8f));
+            wolf.CurrHealth = 0.5f;
+            s.Run("wait 0.1", "press Fire1", "wait 0.2", "click Canvas/HUD/PickUpFood", "wait 1");
+            // The same wolf, handed out again 40 units away, in front of the second controller.
+            Assert.Same(wolf, SpawnBot<AnimalBot>("Wolf", new Vector3(40, 0, 1.8f)));
+            s.Run("move Character 40 0 0.5", "wait 0.1", "press Fire1", "wait 0.1");
+            // Only the Character's strike (1 x 1.5), not the player's far jaw.
+            Assert.Equal(1.5f, wolf.CurrHealth);
+            s.Run("wait 3");
+            Assert.Equal(20, Player.Health);
+            Assert.True(Host.Resolve("Character").GetComponent<CharacterStats>().Health < 20);
+        }
+
+        [Fact]
         public void CoinsAndHealthPacksArePickedUpByTouch()
         {
             var s = Session.InGame();

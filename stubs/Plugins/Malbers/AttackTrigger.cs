@@ -43,6 +43,8 @@ namespace MalbersAnimations
 
         private void Update()
         {
+            // A destroyed or deactivated (pooled) target sends no exit: forget it every frame.
+            touching.RemoveAll(target => target is Component component && (component == null || !component.gameObject.activeInHierarchy));
             bool attacking = animal != null && animal.Attack1;
             if (attacking && !wasAttacking)
             {
@@ -55,12 +57,6 @@ namespace MalbersAnimations
         {
             foreach (IDamagable target in touching.ToArray())
             {
-                // A destroyed or deactivated (pooled) target sends no exit: forget it here.
-                if (target is Component component && (component == null || !component.gameObject.activeInHierarchy))
-                {
-                    touching.Remove(target);
-                    continue;
-                }
                 if (target == owner || target.IsDead || !animal.hitInThisAttack.Add(target))
                 {
                     continue;
