@@ -133,7 +133,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ADeadBotCanBePickedUpOrEaten()
+        public void ADeadBotCanBePickedUpOrEatenAndComesBackFromThePoolUntouched()
         {
             var s = Session.InGame();
             QuietSpawners();
@@ -142,28 +142,12 @@ namespace Tests
             wolf.CurrHealth = 0.5f;
             s.Run("wait 0.1", "press Fire1", "wait 0.2");
             Assert.True(s.Active("Canvas/HUD/PickUpFood"));
-            s.Run("click Canvas/HUD/PickUpFood");
+            s.Run("click Canvas/HUD/PickUpFood", "wait 1");
             Assert.Equal(1, Singleton<GameData>.Instance.moneyData.Food);
             Assert.False(wolf.gameObject.activeSelf);
             Assert.False(s.Active("Canvas/HUD/PickUpFood"));
 
-            Player.Health = 5;
-            var boar = SpawnBot<AnimalBotPeasful>("Boar", new Vector3(0, 0, 2));
-            boar.CurrHealth = 0.5f;
-            s.Run("wait 0.6", "move Boar 0 0 2", "wait 0.04", "press Fire1", "wait 0.2", "click Canvas/HUD/EatFood");
-            Assert.Equal(15, Player.Health);
-            Assert.False(s.Active("Canvas/HUD/EatFood"));
-        }
-
-        [Fact]
-        public void AnEatenBotBackFromThePoolIsHitOnlyByWhatTouchesIt()
-        {
-            var s = Session.InGame();
-            QuietSpawners();
-            var wolf = SpawnBot<AnimalBot>("Wolf", new Vector3(0, 0, 1.8f));
-            wolf.CurrHealth = 0.5f;
-            s.Run("wait 0.1", "press Fire1", "wait 0.2", "click Canvas/HUD/PickUpFood", "wait 1");
-            // The same wolf, handed out again 40 units away, in front of the second controller.
+            // Past the Character's attack cooldown, the picked-up wolf is handed out again 40 units away, in front of it.
             Assert.Same(wolf, SpawnBot<AnimalBot>("Wolf", new Vector3(40, 0, 1.8f)));
             s.Run("move Character 40 0 0.5", "wait 0.1", "press Fire1", "wait 0.1");
             // Only the Character's strike (1 x 1.5), not the player's far jaw.
@@ -171,6 +155,13 @@ namespace Tests
             s.Run("wait 3");
             Assert.Equal(20, Player.Health);
             Assert.True(Host.Resolve("Character").GetComponent<CharacterStats>().Health < 20);
+
+            Player.Health = 5;
+            var boar = SpawnBot<AnimalBotPeasful>("Boar", new Vector3(0, 0, 2));
+            boar.CurrHealth = 0.5f;
+            s.Run("wait 0.6", "move Boar 0 0 2", "wait 0.04", "press Fire1", "wait 0.2", "click Canvas/HUD/EatFood");
+            Assert.Equal(15, Player.Health);
+            Assert.False(s.Active("Canvas/HUD/EatFood"));
         }
 
         [Fact]
