@@ -11,8 +11,8 @@ public class CSVReader {
 
     public static string[,] SplitCsvGrid( string csvText )
     {
-        //"\r\n" 是换行符， csvLines 记录了所有的行
-        string[] csvLines = Regex.Split( csvText, Environment.NewLine );
+        //"\r\n"、"\r" 和 "\n" 都是换行符， csvLines 记录了所有的行
+        string[] csvLines = Regex.Split( csvText, "\r\n|\r|\n" );
         int colSize = 0;
         //记录地图的列数
         for (int i = 0; i < csvLines.Length; i++) {

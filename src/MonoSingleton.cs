@@ -8,8 +8,8 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
 {
     private static T s_Instance;
     /// <summary>
-    /// Once any instance is destroyed this stays true for the rest of the run, so Instance returns
-    /// null from then on, even during shutdown.
+    /// Once the singleton instance is destroyed this stays true for the rest of the run, so Instance
+    /// returns null from then on, even during shutdown.
     /// </summary>
     private static bool s_IsDestroyed = false;
 
@@ -28,18 +28,16 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
             {
                 // 从当前场景中获取已经存在的实例
                 s_Instance = FindObjectOfType( typeof( T ) ) as T;
-                // Only an instance created here is kept across scene loads. One found in the scene
-                // is not marked DontDestroyOnLoad.
                 if (s_Instance == null)
                 {
                     // 创建一个新的实例
                     GameObject singletonObj = new GameObject( typeof( T ).Name );
 
-                    //保证这个实例在场景转换中不会销毁。
-                    DontDestroyOnLoad(singletonObj);
-
                     s_Instance = singletonObj.AddComponent( typeof( T ) ) as T;
                 }
+
+                //保证这个实例在场景转换中不会销毁，找到的和新建的都一样。
+                DontDestroyOnLoad(s_Instance.gameObject);
             }
             return s_Instance;
         }
@@ -50,8 +48,8 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
     /// </summary>
     protected virtual void OnDestroy()
     {
-        // 当前实例不为空则摧毁实例
-        if ( s_Instance ) { Destroy(s_Instance); }
+        // 只有单例本身被销毁时才清空实例; 另一个实例被销毁时单例不受影响
+        if ( s_Instance != this ) { return; }
 
         // 清空实例
         s_Instance = null;
@@ -63,6 +61,6 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
     /// </summary>
     public bool IsLive()
     {
-        return s_IsDestroyed;
+        return !s_IsDestroyed;
     }
 }

@@ -51,6 +51,18 @@ namespace Tests
             s.Run("wait 0.04", "press Fire1", "wait 3");
             // Less than the player's one bite alone leaves: the consort joins in.
             Assert.True(wolf.CurrHealth < 30 - 1);
+            var family = body.GetComponent<ConsortFamily>();
+            float health = family.health;
+            family.GetHit(wolf, 2);
+            Assert.Equal(health - 2, family.health);
+
+            // Hidden and shown again, a skill point still raises its health.
+            body.SetActive(false);
+            s.Run("wait 0.1");
+            body.SetActive(true);
+            mate.AddXp(100);
+            mate.AddSkillPoint(SkillData.Skill.Life);
+            Assert.Equal(35, family.maxHealth);
 
             Skills.characters.Add(new SkillData.CharacterSkills("Pup", SkillData.CharType.Baby, SkillData.Gender.Male));
             Singleton<GameData>.Instance.saveData.Save();

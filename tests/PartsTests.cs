@@ -102,24 +102,33 @@ namespace Tests
             set.SafeInvoke(4);
             Assert.Equal(4, got);
 
-            var grid = CSVReader.SplitCsvGrid("key,some text\nother,more, words");
+            var grid = CSVReader.SplitCsvGrid("key,some text\r\nother,more, words");
             Assert.Equal("some text", grid[1, 0]);
             Assert.Equal("more, words", grid[1, 1]);
             Assert.Null(grid[0, 2]);
         }
 
         class Solo : MonoSingleton<Solo> { }
+        class Placed : MonoSingleton<Placed> { }
 
         [Fact]
-        public void MonoSingletonMakesOneInstanceAndEndsOnceDestroyed()
+        public void MonoSingletonMakesOneInstanceKeptAcrossScenesAndEndsOnceDestroyed()
         {
             var s = new Session();
             var first = Solo.Instance;
             Assert.NotNull(first);
             Assert.Same(first, Solo.Instance);
+            Assert.True(first.IsLive());
+            UnityEngine.Object.Destroy(new UnityEngine.GameObject("Second").AddComponent<Solo>().gameObject);
+            var placed = new UnityEngine.GameObject("Placed").AddComponent<Placed>();
+            Assert.Same(placed, Placed.Instance);
+            s.Play();
+            Assert.Same(first, Solo.Instance);
+            Assert.Same(placed, Placed.Instance);
             UnityEngine.Object.Destroy(first.gameObject);
             s.Run("wait 0.04");
             Assert.Null(Solo.Instance);
+            Assert.False(first.IsLive());
         }
     }
 }

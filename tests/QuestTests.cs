@@ -210,6 +210,15 @@ namespace Tests
             var dog = Host.Resolve("QuestCompanion(Clone)/Companion").transform;
             s.Run("wait 3");
             Assert.True(Vector3.Distance(dog.position, Player.transform.position) < 4);
+            // Hidden and shown again, it still joins the player's fight.
+            dog.gameObject.SetActive(false);
+            s.Run("wait 0.1");
+            dog.gameObject.SetActive(true);
+            var wolf = ObjectPoolManager.Instance.Acquire("Wolf", Player.transform.position + Player.transform.forward * 1.8f, Quaternion.identity).GetComponent<AnimalBot>();
+            wolf.spawner = Object.FindObjectOfType<BotController>();
+            wolf.CurrHealth = 30;
+            s.Run("wait 0.04", "press Fire1", "wait 3");
+            Assert.True(wolf.CurrHealth < 30 - 1);
 
             s = Start(Scores);
             s.Run("move Player 10 0 10", "wait 0.1");

@@ -1,4 +1,7 @@
 using System.IO;
+using System.Linq;
+using Example;
+using VallaTra.Menu.Upgrades;
 using UnityEngine;
 using VallaTra.Data;
 using VallaTra.Skills;
@@ -31,6 +34,32 @@ namespace Tests
             Assert.True(Data.customiztionData.skins[2].bought);
             Assert.False(Data.customiztionData.skins[1].bought);
             Assert.Equal(new[] { "Player", "Mate" }, Data.skillData.characters.ConvertAll(c => c.Name));
+        }
+
+        [Fact]
+        public void ASaveFromBeforeItemsWereAddedLoadsThemAtTheirDefaults()
+        {
+            var s = new Session();
+            Data.upgradeData[0].CurrentUpgradeLevel = 2;
+            Data.levelData[0].startedTimes = 3;
+            Data.customiztionData.skins[1].bought = true;
+            Data.saveData.Save();
+
+            Data.upgradeData.Set("elements", Data.upgradeData.Append(new UpgradeData.UpgradeInfo().Set("currentUpgradeLevel", 4)).ToArray());
+            var level = ScriptableObject.CreateInstance<VallaTra.Data.Levels.LevelKill>();
+            level.startedTimes = 5;
+            Data.levelData.levels = Data.levelData.levels.Append(level).ToArray();
+            var skin = new VallaTra.Menu.Customization.Skin { bought = true, babyBought = true };
+            Data.customiztionData.skins = Data.customiztionData.skins.Append(skin).ToArray();
+            Data.customiztionData.hats = Data.customiztionData.hats.Append(new VallaTra.Menu.Customization.Dress { bought = true }).ToArray();
+            Data.saveData.Load();
+
+            Assert.Equal(2, Data.upgradeData[0].CurrentUpgradeLevel);
+            Assert.Equal(0, Data.upgradeData[5].CurrentUpgradeLevel);
+            Assert.Equal(3, Data.levelData[0].startedTimes);
+            Assert.Equal(0, level.startedTimes);
+            Assert.True(Data.customiztionData.skins[1].bought);
+            Assert.False(skin.bought || skin.babyBought || Data.customiztionData.hats.Last().bought);
         }
 
         [Fact]

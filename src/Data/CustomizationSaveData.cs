@@ -26,8 +26,7 @@ namespace VallaTra.Data
             Data.firstLaunch = firstLaunch;
             Data.showTutorial = showTutorial;
             LoadBabySkins(ref babyBoughtSkins, Data.skins);
-            // A saved array shorter than the current item list throws here, so adding items needs
-            // handling of old saves.
+            // Items added after the save was written load as not bought.
             LoadArray(ref boughtSkins, Data.skins);
             LoadArray(ref boughtHats, Data.hats);
             LoadCustomizationIndexes(skinCurrentIndex, hatCurrentIndex);
@@ -104,14 +103,14 @@ namespace VallaTra.Data
         {
             for (int i = 0; i < arrayToLoadInfoInto.Length; i++)
             {
-                arrayToLoadInfoInto[i].bought = loadedArray[i];
+                arrayToLoadInfoInto[i].bought = i < loadedArray.Length && loadedArray[i];
             }
         }
         private void LoadBabySkins(ref bool[] loadedArray, Menu.Customization.Skin[] arrayToLoadInfoInto)
         {
             for (int i = 0; i < arrayToLoadInfoInto.Length; i++)
             {
-                arrayToLoadInfoInto[i].babyBought = loadedArray[i];
+                arrayToLoadInfoInto[i].babyBought = i < loadedArray.Length && loadedArray[i];
             }
         }
     }

@@ -8,8 +8,8 @@ namespace VallaTra.Data
     public class UpgradeSaveData : ISavable
     {
         /// <summary>
-        /// Levels by index in the UpgradeData asset. Load needs this array at least Data.Count
-        /// long, or it throws.
+        /// Levels by index in the UpgradeData asset. Upgrades added after the save was written load
+        /// at level 0.
         /// </summary>
         int[] currentUpgradeLevel;
 
@@ -19,7 +19,7 @@ namespace VallaTra.Data
         {
             for (var i = 0; i < Data.Count; i++)
             {
-                Data[i].CurrentUpgradeLevel = currentUpgradeLevel[i];
+                Data[i].CurrentUpgradeLevel = i < currentUpgradeLevel.Length ? currentUpgradeLevel[i] : 0;
             }
         }
 

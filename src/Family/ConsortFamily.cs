@@ -82,6 +82,17 @@ namespace VallaTra.Family
             }
         }
 
+        private void OnEnable()
+        {
+            // Start subscribes the first time; a consort enabled again subscribes here.
+            if (playerAttackTrigger1 == null) { return; }
+            playerAttackTrigger1.EnemyAttacked += FindEnemy;
+            playerAttackTrigger2.EnemyAttacked += FindEnemy;
+            playerAttackTrigger3.EnemyAttacked += FindEnemy;
+            StartCoroutine(GoToPlayer());
+            if (currentState == State.Attack) { SetState(State.Follow); }
+        }
+
         private void OnDisable()
         {
             playerAttackTrigger1.EnemyAttacked -= FindEnemy;
@@ -178,7 +189,7 @@ namespace VallaTra.Family
         void FindEnemy(IDamagable enemy)
         {
             this.enemy = enemy;
-            if (!enemy.IsDead)
+            if (!enemy.IsDead && !IsDead)
             {
                 SetState(State.Attack);
             }
@@ -211,7 +222,7 @@ namespace VallaTra.Family
                     Vector3 direction = (playerTransform.position - transform.position);
                     direction.y = 0;
                     transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(direction), 1f * 0.01f);
-                    transform.Translate(transform.forward * Time.deltaTime);
+                    transform.Translate(Vector3.forward * Time.deltaTime);
                 }
                 else if (dist < 5)
                 {
@@ -227,6 +238,7 @@ namespace VallaTra.Family
 
         public void GetHit(IDamagable damager, float damage)
         {
+            health -= damage;
             if (IsDead)
             {
                 SetState(State.Dead);

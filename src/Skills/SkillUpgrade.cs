@@ -30,13 +30,19 @@ namespace VallaTra.Skills
             GetComponent<CustomizationMate>().Setup(skills);
         }
 
+        private void OnEnable()
+        {
+            // Setup subscribes the first time; once set up, an enable subscribes again.
+            if (!setuped) return;
+            skills.SkillPointsChanged += SetupUpgrades;
+            UpgradeController.Upgraded += SetupUpgrades;
+        }
+
         private void OnDisable()
         {
             if (skills != null)
                 skills.SkillPointsChanged -= SetupUpgrades;
 
-            // Setup is never repeated, so after a disable and re-enable these handlers stay
-            // detached.
             UpgradeController.Upgraded -= SetupUpgrades;
         }
 

@@ -18,11 +18,10 @@ namespace VallaTra.Data.Levels
 
         public void Load()
         {
-            // Assumes the saved array is at least as long as the current level list; adding levels
-            // makes an old save throw IndexOutOfRangeException.
+            // Levels added after the save was written, or a save with no array, start at 0.
             for (int i = 0; i < Data.Count; i++)
             {
-                Data[i].startedTimes = startedLevels[i];
+                Data[i].startedTimes = startedLevels != null && i < startedLevels.Length ? startedLevels[i] : 0;
             }
         }
 

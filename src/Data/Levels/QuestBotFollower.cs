@@ -104,6 +104,20 @@ namespace VallaTra.Data.Levels
         }
 
         /// <summary>
+        /// A companion enabled again after Start subscribes to the player triggers and starts its
+        /// distance check again; an attack cut off by the disable ends in Follow.
+        /// </summary>
+        private void OnEnable()
+        {
+            if (playerAttackTrigger1 == null) { return; }
+            playerAttackTrigger1.EnemyAttacked += FindEnemy;
+            playerAttackTrigger2.EnemyAttacked += FindEnemy;
+            playerAttackTrigger3.EnemyAttacked += FindEnemy;
+            StartCoroutine(GoToPlayer());
+            if (currentState == State.Attack) { SetState(State.Follow); }
+        }
+
+        /// <summary>
         /// Unsubscribes from the player triggers so they don't call into a disabled companion.
         /// </summary>
         private void OnDisable()
@@ -208,7 +222,7 @@ namespace VallaTra.Data.Levels
         private void FindEnemy(IDamagable enemy)
         {
             this.enemy = enemy;
-            if (!enemy.IsDead)
+            if (!enemy.IsDead && !IsDead)
             {
                 SetState(State.Attack);
             }
@@ -223,11 +237,9 @@ namespace VallaTra.Data.Levels
             animalAI.SetTarget(playerTransform);
         }
 
-        /// <summary>
-        /// Damage is not subtracted here, so only health set elsewhere can reach Dead.
-        /// </summary>
         public void GetHit(IDamagable damager, float damage)
         {
+            health -= damage;
             if (IsDead)
             {
                 SetState(State.Dead);

@@ -44,6 +44,8 @@ namespace VallaTra.Data.Levels
 
             questProposalWindow.SetActive(true);
             questText.text = Singleton<LocalizationService>.Instance.GetTextByKey(quest.description);
+            // The last proposal's avatar is made here too; it is destroyed before the new one.
+            Destroy(giverAvatar.texture);
             giverAvatar.texture = SetupAvatar(avatarCamera);
             acceptButton.onClick.RemoveAllListeners();
             acceptButton.onClick.AddListener(() =>
