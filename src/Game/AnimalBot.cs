@@ -328,7 +328,7 @@ namespace VallaTra.Game
             finalPosition += transform.position;
 
             NavMeshHit myNavHit;
-            NavMesh.SamplePosition(finalPosition, out myNavHit, range, groundMask);
+            NavMesh.SamplePosition(finalPosition, out myNavHit, range, -1);
 
             RaycastHit hit;
             Vector3 pos = myNavHit.position;
@@ -356,7 +356,7 @@ namespace VallaTra.Game
                 finalPosition = Random.onUnitSphere * range;
                 finalPosition += transform.position;
 
-                NavMesh.SamplePosition(finalPosition, out myNavHit, range, groundMask);
+                NavMesh.SamplePosition(finalPosition, out myNavHit, range, -1);
 
                 pos = myNavHit.position;
                 startPoint = new Vector3(pos.x, 60, myNavHit.position.z);

@@ -243,7 +243,7 @@ namespace VallaTra.Game
             var randomDirection = Random.onUnitSphere * range;
             randomDirection += transform.position;
             NavMeshHit hit;
-            NavMesh.SamplePosition(randomDirection, out hit, range, groundMask);
+            NavMesh.SamplePosition(randomDirection, out hit, range, -1);
             RaycastHit res;
             // The ray is cast down from height 60 over the sampled point, so the destination is
             // accepted only when the first surface hit is on a ground layer and not water.
@@ -264,7 +264,7 @@ namespace VallaTra.Game
             {
                 randomDirection = Random.onUnitSphere * range;
                 randomDirection += transform.position;
-                NavMesh.SamplePosition(randomDirection, out hit, range, groundMask);
+                NavMesh.SamplePosition(randomDirection, out hit, range, -1);
 
                 if (Physics.Raycast(new Vector3(hit.position.x, 60, hit.position.z), Vector3.down, out res, 200,
                         groundAndWaterMask,

@@ -234,7 +234,7 @@ namespace VallaTra.Game
             destination += transform.position;
 
             NavMeshHit hit;
-            NavMesh.SamplePosition(destination, out hit, range, groundMask);
+            NavMesh.SamplePosition(destination, out hit, range, -1);
 
             RaycastHit hit2;
             Vector3 pos = hit.position;
@@ -255,7 +255,7 @@ namespace VallaTra.Game
                 destination = Random.onUnitSphere * range;
                 destination += transform.position;
 
-                NavMesh.SamplePosition(destination, out hit, range, groundMask);
+                NavMesh.SamplePosition(destination, out hit, range, -1);
                 Vector3 pos5 = hit.position;
                 if (Physics.Raycast(new Vector3(pos5.x, 60, hit.position.z), Vector3.down, out hit2, 200, groundAndWaterMask, QueryTriggerInteraction.Collide))
                 {
@@ -287,9 +287,9 @@ namespace VallaTra.Game
         {
             if (!Dead)
             {
-                // Only the first attacker becomes the target; later hits from others do not switch
-                // it.
-                if(enemy == null)
+                // Only the first attacker becomes the target, in place of the player set at Start;
+                // later hits from others do not switch it.
+                if(enemy == null || !currentAgressiveness)
                     enemy = damager;
                 CurrHealth -= damage;
                 // Shows the incoming damage at the animal, red, for 2 seconds.

@@ -41,17 +41,15 @@ namespace VallaTra.Game
             if (rb == null)
             {
                 // Objects without physics get a temporary 50-mass body so the impulse can move
-                // them.
+                // them; it is removed after 3 seconds, and a body the object already had stays.
                 rb = other.gameObject.AddComponent<Rigidbody>();
                 rb.mass = 50;
+                StartCoroutine(DestroyRigidbody(3, rb));
             }
 
             // Aiming 2 units above the object's centre gives the push an upward component.
             rb.AddForce((other.transform.position + Vector3.up * 2 - transform.position).normalized * explosionForce, ForceMode.Impulse);
             SoundController.Instance.Play(Sounds[Random.Range(0, Sounds.Length)], Random.Range(0.8f, 1.2f), Random.Range(0.8f, 1.2f));
-
-            // The body is removed after 3 seconds, including one that was already on the object.
-            StartCoroutine(DestroyRigidbody(3, rb));
         }
 
 

@@ -49,6 +49,10 @@ namespace VallaTra.Game
             }
         }
         private VallaTra.Skills.SkillData.CharacterSkills playerSkill;
+        // The texts' own colours, read before the first flash, so a flash always fades back to them.
+        private Color foodColor, coinsColor;
+        // Seconds left of a countdown that OnDisable stopped, for OnEnable to go on with.
+        private float timeLeft;
 
         
         
@@ -58,7 +62,8 @@ namespace VallaTra.Game
         /// </summary>
         private void Start()
         {
-           
+            foodColor = foodText.color;
+            coinsColor = coinsText.color;
             ChangeCoinsText();
             ChangeFoodText();
             ChangeHealthBar();
@@ -69,8 +74,7 @@ namespace VallaTra.Game
 
             GameState.instance.BotKill += ChangeLevelTextState;
             GameState.instance.LevelScoresChanged += Instance_LevelScoresChanged;
-            // Subscribed in Start but removed in OnDisable, so disabling and re-enabling the HUD
-            // leaves the XP, kill and score handlers detached.
+            // Subscribed here the first time and again in OnEnable after a disable.
             PlayerSkills.XpChanged += ChangeXpBar;
             ChangeXpBar();
         }
@@ -119,15 +123,22 @@ namespace VallaTra.Game
            
             player.HealthChanged += ChangeHealthBar;
             player.EnergyChanged += ChangeEnergyBar;
-            
+
+            // After Start (which fetched the player's stats) the XP, kill and score hooks and a
+            // countdown that OnDisable stopped come back too.
+            if (playerSkill == null) return;
+            GameState.instance.BotKill += ChangeLevelTextState;
+            GameState.instance.LevelScoresChanged += Instance_LevelScoresChanged;
+            PlayerSkills.XpChanged += ChangeXpBar;
+            ChangeXpBar();
+            if (timeLeft > 0) StartTimer(timeLeft);
         }
 
         void ChangeFoodText()
         {
             foodText.text = Singleton<GameData>.Instance.moneyData.Food.ToString();
-            Color startColor = foodText.color;
-            // Flashes green for 0.3 s and then tweens back to the colour read just before, so fast
-            // repeats can capture a green-ish start colour.
+            Color startColor = foodColor;
+            // Flashes green for 0.3 s and then tweens back to the text's own colour.
             foodText.DOColor(Color.green, 0.3f).OnComplete(() => { foodText.DOColor(startColor, 0.3f); });
         }
 
@@ -144,12 +155,14 @@ namespace VallaTra.Game
 
             levelTimerText.gameObject.SetActive(true);
             levelTimerText.text = new GameTime(time).ToString();
+            timeLeft = time;
 
             // A fractional start such as 2.5 ticks to 1.5, 0.5 and -0.5 before TimeIsUp is raised.
             while (time > 0)
             {
                 yield return delay1seconds;
                 time--;
+                timeLeft = time;
                 levelTimerText.text = new GameTime(time).ToString();
             }
             GameState.instance.TimeIsUp();
@@ -162,7 +175,8 @@ namespace VallaTra.Game
             player.HealthChanged -= ChangeHealthBar;
             player.EnergyChanged -= ChangeEnergyBar;
 
-            // Stops a running countdown too, so TimeIsUp is not raised while the HUD is disabled.
+            // Stops a running countdown too, so TimeIsUp is not raised while the HUD is disabled;
+            // OnEnable goes on with the seconds left.
             StopAllCoroutines();
 
             PlayerSkills.XpChanged -= ChangeXpBar;
@@ -190,7 +204,7 @@ namespace VallaTra.Game
         private void ChangeCoinsText()
         {
             coinsText.text = Singleton<GameData>.Instance.moneyData.Money.ToString();
-            Color startColor = coinsText.color;
+            Color startColor = coinsColor;
             coinsText.DOColor(Color.green, 0.3f).OnComplete(() => { coinsText.DOColor(startColor, 0.3f); });
         }
     }

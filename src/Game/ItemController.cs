@@ -45,7 +45,8 @@ namespace VallaTra.Game
             playerTr = player.transform;
             // Rays start 1000 units above the player's starting height; ground higher than that is
             // never hit.
-            heightOfSpawnRaycast = playerTr.position.y + 1000f;
+            // Above the player: FindPositionForSpawn adds the player's current position.
+            heightOfSpawnRaycast = 1000f;
 
             // Squared once so the far check can compare SqrMagnitude without a square root.
             spawnDestroyRadiusSquare = spawnDestroyRadius * spawnDestroyRadius;

@@ -48,13 +48,23 @@ namespace VallaTra.Game
         }
 
         /// <summary>
-        /// Unsubscribes on disable but subscribes only in Start, so re-enabling leaves the handlers
-        /// detached.
+        /// Awake and Start begin the coroutines and the handlers the first time; an enable after a
+        /// disable begins them again.
         /// </summary>
+        private void OnEnable()
+        {
+            if (skillData == null) return;
+            skillData.characters.Added += ChangeBots;
+            skillData.characters.Removed += ChangeBots;
+            StartCoroutine(SpawnOneByOne());
+            StartCoroutine(ReturnInPullIfFarFromPlayer());
+        }
+
         private void OnDisable()
         {
             skillData.characters.Added -= ChangeBots;
             skillData.characters.Removed -= ChangeBots;
+            StopAllCoroutines();
         }
 
         private void ChangeBots()

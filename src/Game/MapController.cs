@@ -67,12 +67,16 @@ namespace VallaTra.Game
                     if(PlayerPrefs.GetString("PHONE") == "VIVO"){
                         t = "interstitial";
                     }
-                    AndroidJavaClass jc = new AndroidJavaClass("edu.Ka");
-                    jc.CallStatic("showKds", t, 9);
-                    jc.CallStatic("showKds", "banner", 2);     
+                    using (AndroidJavaClass jc = new AndroidJavaClass("edu.Ka"))
+                    {
+                        jc.CallStatic("showKds", t, 9);
+                        jc.CallStatic("showKds", "banner", 2);
+                    }
 
-                    AndroidJavaClass vcomm = new AndroidJavaClass("edu.vivo.Comm");    
-                    vcomm.CallStatic("showIcon", 3, 1500,0); 
+                    using (AndroidJavaClass vcomm = new AndroidJavaClass("edu.vivo.Comm"))
+                    {
+                        vcomm.CallStatic("showIcon", 3, 1500,0);
+                    }
                 }
                 
                 EnableMap(true);

@@ -36,15 +36,14 @@ namespace VallaTra.Game {
         IEnumerator FadeOutSmoothly (float time, float freezeTime, Color color) {
             float t = 0;
             Color tempC = color;
-            // Total life is time + freezeTime. Alpha uses t/time from the start, so a nonzero
-            // freeze shortens the visible fade; with time 2 and freeze 1, alpha is already 0.5
-            // when the motion begins.
+            // Total life is time + freezeTime. Alpha is measured from the end of the freeze, so
+            // the fade takes the whole time after it.
             while (t < time + freezeTime) {
                 transform.LookAt (controller.gameCamera.transform);
                 t += Time.deltaTime;
                 if (t > freezeTime) {
                     transform.Translate (Vector3.up * Time.deltaTime * speed);
-                    tempC.a = 1f - Mathf.Clamp01 (t / time);
+                    tempC.a = 1f - Mathf.Clamp01 ((t - freezeTime) / time);
                     textMesh.color = tempC;
                 }
                 yield return null;

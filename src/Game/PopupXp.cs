@@ -56,10 +56,9 @@ namespace VallaTra.Game
                 if (tt > freezeTime)
                 {
                     this.transform.Translate(Vector3.up * Time.deltaTime * speed);
-                    // Alpha is measured against time alone, including the freeze, so with
-                    // freezeTime 0.5 and time 2 fading starts at 0.75 and reaches zero at 2,
-                    // before the loop ends.
-                    float a = 1.0f - Mathf.Clamp01(tt / time);
+                    // Alpha is measured from the end of the freeze, so it falls from 1 to zero
+                    // over time and reaches zero as the loop ends.
+                    float a = 1.0f - Mathf.Clamp01((tt - freezeTime) / time);
 
                     c.a = a;
                     sc.a = a;

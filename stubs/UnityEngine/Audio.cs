@@ -76,7 +76,7 @@ namespace UnityEngine
     }
 
     /// <summary>The Android bridge: a device call is printed (a toast prints its text).</summary>
-    public class AndroidJavaClass
+    public class AndroidJavaClass : IDisposable
     {
         readonly string className;
         public AndroidJavaClass(string className) { this.className = className; }
@@ -84,5 +84,7 @@ namespace UnityEngine
         {
             Debug.Output("[android] " + className + "." + method + "(" + string.Join(", ", args.Select(a => a is string s ? "\"" + s + "\"" : Convert.ToString(a, CultureInfo.InvariantCulture))) + ")");
         }
+        /// <summary>No Java reference is held here, so there is nothing to release.</summary>
+        public void Dispose() { }
     }
 }
