@@ -99,7 +99,7 @@ namespace Tests
             Assert.Equal(1, Data.upgradeData[0].CurrentUpgradeLevel);
             Assert.Equal(22, GameState.instance.player.MaxHealth);
             s.Run("wait 0.04");
-            Assert.Equal("261", s.TextAt(row + "/Price"));
+            Assert.Equal("260", s.TextAt(row + "/Price"));
             var pips = Host.Resolve(row + "/Indicators").GetComponentsInChildren<Transform>(true).Where(t => t.name == "Enabled").ToList();
             Assert.Equal(5, pips.Count);
             Assert.Equal(1, pips.Count(t => t.gameObject.activeSelf));
@@ -114,9 +114,8 @@ namespace Tests
         {
             var s = Session.InGame();
             var life = Data.upgradeData[0];
-            // In float arithmetic 0.6 x 100 is a hair above 60, so the ceiling adds one.
             life.CurrentUpgradeLevel = 2;
-            Assert.Equal(541, life.Price);
+            Assert.Equal(540, life.Price);
             life.CurrentUpgradeLevel = life.MaxUpgradeLevel;
             Data.moneyData.Money = 100000;
             var element = new GameObject("Row").AddComponent<UpgradeElement>();
@@ -156,6 +155,9 @@ namespace Tests
             Assert.Null(Host.Resolve("Player/CG/Pelvis/Spine/Spine1/Spine2/Neck/Head/Cap(Clone)"));
             var skin = GameState.instance.player.transform.Find("Mesh").GetComponent<SkinnedMeshRenderer>().material.GetTexture("_MainTex");
             Assert.Equal("skin1", skin.name);
+            // Reopened, it shows the owned skin with no buy button left from the unbought one.
+            s.Run("click Canvas/HUD/Customization");
+            Assert.False(s.Active(menu + "BuySkin"));
             s.Restart();
             Assert.True(Data.customiztionData.skins[1].bought);
         }

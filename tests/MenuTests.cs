@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Example;
@@ -81,6 +82,8 @@ namespace Tests
             var s = new Session();
             Assert.True(Host.Resolve("Canvas/MainMenu/FreePrize/Claim").GetComponent<Button>().interactable);
             Assert.Equal("", s.TextAt("Canvas/MainMenu/FreePrize/Timer"));
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
             s.Run("click Canvas/MainMenu/FreePrize/Claim", "wait 1.1");
             int prize = int.Parse(s.TextAt("Canvas/PrizeWindow/Prize"));
             Assert.InRange(prize, 20, 59);
@@ -89,9 +92,12 @@ namespace Tests
             Assert.Equal("59:59", s.TextAt("Canvas/MainMenu/FreePrize/Timer"));
             Assert.Contains("not interactable", s.Run("click Canvas/MainMenu/FreePrize/Claim"));
             s.Run("quit");
-            s.Restart();
-            s.Run("wait 0.1");
+            // The claim time reads the same on a device whose culture has changed since.
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try { s.Restart(); s.Run("wait 0.1"); }
+            finally { CultureInfo.CurrentCulture = culture; }
             Assert.False(Host.Resolve("Canvas/MainMenu/FreePrize/Claim").GetComponent<Button>().interactable);
+            Assert.StartsWith("59:5", s.TextAt("Canvas/MainMenu/FreePrize/Timer"));
         }
 
         [Fact]

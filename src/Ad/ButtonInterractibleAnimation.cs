@@ -41,11 +41,12 @@ namespace Vallatra.Ad
         void StartAnimation()
         {
            
+            // Each step starts the next from its own OnComplete: up, down, up, down.
             transform
                 .DOScale(1.2f, 0.3f)
-                .OnComplete(()=>transform.DOScale(1f, 0.3f))
-                .OnComplete(()=>transform.DOScale(1.2f, 0.3f))
-                .OnComplete(()=>transform.DOScale(1f, 0.3f));
+                .OnComplete(()=>transform.DOScale(1f, 0.3f)
+                .OnComplete(()=>transform.DOScale(1.2f, 0.3f)
+                .OnComplete(()=>transform.DOScale(1f, 0.3f))));
         }
     }     
 }

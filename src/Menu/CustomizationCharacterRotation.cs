@@ -89,13 +89,12 @@ namespace VallaTra.Menu
                     switch (direction)
                     {
                         case Rotate.Conterclockwise:
-                            // The two directions scale by different fixed step values, unscaled
-                            // and scaled, while yielding every frame, so per-second speed depends
-                            // on frame rate.
-                            rotationObj.Rotate(Vector3.up, Time.fixedUnscaledDeltaTime * rotationSpeed);
+                            // Both directions step by the frame's unscaled time, as the game is
+                            // paused while the menu is open, so rotationSpeed is degrees a second.
+                            rotationObj.Rotate(Vector3.up, Time.unscaledDeltaTime * rotationSpeed);
                             break;
                         case Rotate.Clockwise:
-                            rotationObj.Rotate(Vector3.up, -Time.fixedDeltaTime * rotationSpeed);
+                            rotationObj.Rotate(Vector3.up, -Time.unscaledDeltaTime * rotationSpeed);
                             break;
                     }
                     yield return null;

@@ -108,15 +108,12 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
 
         internal static void Reset()
         {
             // frameCount goes on counting, so input recorded for an old frame never matches a new one.
             deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = timeSinceLevelLoad = 0;
             timeScale = 1;
-            fixedDeltaTime = 0.02f;
         }
     }
 

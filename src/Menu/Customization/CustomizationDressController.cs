@@ -111,8 +111,10 @@ namespace VallaTra.Menu.Customization
                     type = "interstitial";
                 }
 
-                AndroidJavaClass cs = new AndroidJavaClass("edu.Ka");
-                cs.CallStatic("showKds", type, 7);
+                using (AndroidJavaClass cs = new AndroidJavaClass("edu.Ka"))
+                {
+                    cs.CallStatic("showKds", type, 7);
+                }
 
             }
 

@@ -81,14 +81,14 @@ namespace VallaTra.Menu.Customization
             saveData = Singleton<GameData>.Instance.saveData;
 
             // On closing, the save happens first; EnableMenu(false) then restores the saved hat
-            // and the index falls back to the last bought skin.
+            // and the skin is redrawn at the last bought one, hiding the buy button.
             customizationElement.onClick.AddListener(() =>
             {
                 Singleton<GameData>.Instance.saveData.Save();
                 EnableMenu(false);
                 gameTime.Resume();
 
-                currentIndexSkin = data.skinCurrentIndex;
+                SetInitialSkin();
 
                 customizationRect.localScale = Vector3.zero;
                 // SetUpdate(true) runs the tween on unscaled time, so it still plays when game

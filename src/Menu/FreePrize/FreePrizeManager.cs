@@ -3,6 +3,7 @@ using VallaTra.Game;
 using VallaTra.Utils;
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
@@ -30,19 +31,20 @@ namespace VallaTra.Menu.FreePrize
         private const int REWARD_TIME_SECONDS = 3600;
 
         /// <summary>
-        /// Claim time stored in PlayerPrefs as a culture-formatted string; with no saved value it
-        /// defaults to one hour ago, so a first launch can claim at once.
+        /// Claim time stored in PlayerPrefs as an invariant-culture string, so a change of the
+        /// device's culture reads it the same; with no saved value it defaults to one hour ago, so
+        /// a first launch can claim at once.
         /// </summary>
         private DateTime LastReward
         {
             get
             {
                 return DateTime.Parse(
-                    PlayerPrefs.GetString("freePrize", DateTime.Now.Subtract(TimeSpan.FromHours(1)).ToString()));
+                    PlayerPrefs.GetString("freePrize", DateTime.Now.Subtract(TimeSpan.FromHours(1)).ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
             }
             set
             {
-                PlayerPrefs.SetString("freePrize", value.ToString());
+                PlayerPrefs.SetString("freePrize", value.ToString(CultureInfo.InvariantCulture));
             }
         }
 
@@ -115,6 +117,8 @@ namespace VallaTra.Menu.FreePrize
         private void ShowPrize()
         {
             rewardObject.SetActive(true);
+            // Off at once, so a second click before the next timer tick pays nothing.
+            getRewardButton.interactable = false;
             // The timestamp is saved before the money is paid, so the countdown restarts from this
             // claim.
             LastReward = DateTime.Now;

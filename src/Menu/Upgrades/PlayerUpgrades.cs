@@ -43,6 +43,16 @@ namespace VallaTra.Menu.Upgrades
             CalculatePlayerStats();
         }
 
+        private void OnEnable()
+        {
+            // Start subscribes the first time; an enable after a disable subscribes again.
+            if (skillData == null) return;
+            UpgradeController.Upgraded += CalculatePlayerStats;
+
+            skillData.characters.Added += CalculatePlayerStats;
+            skillData.characters.Removed += CalculatePlayerStats;
+        }
+
         private void OnDisable()
         {
             UpgradeController.Upgraded -= CalculatePlayerStats;

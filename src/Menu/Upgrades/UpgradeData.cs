@@ -66,9 +66,10 @@ namespace VallaTra.Menu.Upgrades
             {
                 get 
                 {
-                    // Price = s + s·L + ceil(0.6·s·L²) for start price s and level L. With s =
-                    // 100: L0 = 100, L1 = 260, L2 = 540.
-                    return startPrice + startPrice * currentUpgradeLevel + Mathf.CeilToInt(0.6f * startPrice * currentUpgradeLevel * currentUpgradeLevel);
+                    // Price = s + s·L + ceil(0.6·s·L²) for start price s and level L, the 0.6 taken
+                    // as 3/5 of a whole number so no rounding lifts the ceiling. With s = 100:
+                    // L0 = 100, L1 = 260, L2 = 540.
+                    return startPrice + startPrice * currentUpgradeLevel + Mathf.CeilToInt(3 * startPrice * currentUpgradeLevel * currentUpgradeLevel / 5f);
                 }
             }
             public string Description => description;
