@@ -49,14 +49,16 @@ namespace VallaTra.Game {
                 gameTime.Resume ();
                 sceneLoader.Load ("game");
             });
-
-            game.Dead += Game_Lose;
         }
 
         /// <summary>
-        /// Subscription is added in Awake but removed in OnDisable, so re-enabling this object does
-        /// not resubscribe.
+        /// Subscription is added on every enable and removed in OnDisable, so a re-enabled object
+        /// still shows the game-over screen.
         /// </summary>
+        void OnEnable () {
+            game.Dead += Game_Lose;
+        }
+
         void OnDisable () {
             game.Dead -= Game_Lose;
         }
