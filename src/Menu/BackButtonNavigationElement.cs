@@ -19,8 +19,7 @@ namespace VallaTra.Menu
             backButton.onClick.AddListener(() =>
             {
                 // Pops the current screen and opens the one below it in the navigation stack.
-                NavigationElement element = NavigationController.BackMenuElement();
-                element.Open();
+                NavigationController.BackMenuElement().Open();
             });
         }
 	}

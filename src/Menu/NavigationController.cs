@@ -46,9 +46,7 @@ namespace VallaTra.Menu
 			// Needs at least two entries; with one or none, Pop or Peek throws
 			// InvalidOperationException.
 			elementCallStack.Pop();
-			NavigationElement activenow = elementCallStack.Peek();
-
-			return activenow;
+			return elementCallStack.Peek();
 		}
 	}
 }

@@ -33,8 +33,7 @@ namespace VallaTra.Utils
  
 		public T GetNext()
 		{
-			bool flag = this.enumEnumerator.MoveNext();
-			if (!flag)
+			if (!this.enumEnumerator.MoveNext())
 			{
 				// Reset on a LINQ Cast enumerator may throw NotSupportedException, so the
 				// wrap-around depends on the runtime enumerator.
