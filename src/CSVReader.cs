@@ -16,10 +16,10 @@ public class CSVReader {
         int colSize = 0;
         //记录地图的列数
         for (int i = 0; i < csvLines.Length; i++) {
-            string[] lines = SplitCsvLine( csvLines[i] );
+            string[] cells = SplitCsvLine( csvLines[i] );
             // colSize is the most cells on any line. Since SplitCsvLine returns at most two parts,
             // it is never above 2.
-            colSize = Mathf.Max( colSize, lines.Length );
+            colSize = Mathf.Max( colSize, cells.Length );
         }
 
         // The grid is indexed [column, row]. Cells past a line's length, and the extra last row,
@@ -27,11 +27,11 @@ public class CSVReader {
         string[,] gridText = new string[colSize, csvLines.Length + 1];
         for ( int i = 0; i < csvLines.Length ; i++ ) {
             //以","拆分单元格
-            string[] lines = SplitCsvLine( csvLines[i]  );
+            string[] cells = SplitCsvLine( csvLines[i]  );
             //单元格依次存进二维数组
-            for (int j = 0; j < lines.Length; j++)
+            for (int j = 0; j < cells.Length; j++)
             {
-                gridText[j, i] = lines[j];
+                gridText[j, i] = cells[j];
                 //替换掉英文格式的 "" 改为 "。CSV文件中文会变成英文格式，原格式的"" 会现实成英文格式下的。
                 gridText[j, i] = gridText[j, i].Replace("\"\"", "\"");
             }     

@@ -73,18 +73,18 @@ namespace Vallatra.Ad
             // native video, and any other value, including unset, grants the reward at once.
             if (PlayerPrefs.GetString("GAMETYPE") == "ONLINE")
             {
-                AndroidJavaClass jcd = new AndroidJavaClass("edu.Ka");
+                AndroidJavaClass toastClass = new AndroidJavaClass("edu.Ka");
 
-                jcd.CallStatic("toast", new object[] { "暂未开启广告" });
+                toastClass.CallStatic("toast", new object[] { "暂未开启广告" });
             }
             else if(PlayerPrefs.GetString("GAMETYPE") == "AD")
             {
 
-                AndroidJavaClass jcd = new AndroidJavaClass("edu.Ka");
+                AndroidJavaClass adClass = new AndroidJavaClass("edu.Ka");
 
                 // The last argument carries this GameObject's name and the VideoCallBack method
                 // name, so renaming either changes what is sent.
-                jcd.CallStatic("showKds", new object[] { "video", 4, this.name + ",VideoCallBack,adID" });
+                adClass.CallStatic("showKds", new object[] { "video", 4, this.name + ",VideoCallBack,adID" });
             }
             else
             {
@@ -106,9 +106,9 @@ namespace Vallatra.Ad
             {
                 Debug.Log("====>");
 
-                AndroidJavaClass jcd = new AndroidJavaClass("edu.Ka");
+                AndroidJavaClass toastClass = new AndroidJavaClass("edu.Ka");
 
-                jcd.CallStatic("toast", new object[] { "广告暂未开启" });
+                toastClass.CallStatic("toast", new object[] { "广告暂未开启" });
             }
             else
             {

@@ -31,8 +31,8 @@ namespace VallaTra.Utils
                     // rather than thrown.
                     try
                     {
-                        AndroidJavaClass StatusBarUtil = new AndroidJavaClass("com.ralvelio.MotoHillBikeRacing.AddMoreGame");
-                        StatusBarUtil.CallStatic("JumpLeisureSubject");
+                        AndroidJavaClass moreGamesClass = new AndroidJavaClass("com.ralvelio.MotoHillBikeRacing.AddMoreGame");
+                        moreGamesClass.CallStatic("JumpLeisureSubject");
                     }
                     catch (Exception)
                     {

@@ -111,9 +111,9 @@ namespace VallaTra.Menu.Customization
                     type = "interstitial";
                 }
 
-                using (AndroidJavaClass cs = new AndroidJavaClass("edu.Ka"))
+                using (AndroidJavaClass adClass = new AndroidJavaClass("edu.Ka"))
                 {
-                    cs.CallStatic("showKds", type, 7);
+                    adClass.CallStatic("showKds", type, 7);
                 }
 
             }
@@ -158,9 +158,9 @@ namespace VallaTra.Menu.Customization
         /// true opens the menu and redraws the current dress; false restores the saved dress,
         /// because browsing leaves an unbought dress on the model.
         /// </summary>
-        internal void Refresh(bool v)
+        internal void Refresh(bool open)
         {
-            if (v)
+            if (open)
             {
                 updateDress = true;
                 RedrawItems();

@@ -65,7 +65,7 @@ namespace VallaTra.Menu.Customization
 
             input.characterLimit = 25;
             // The name is written to the player stats on every keystroke, not on confirmation.
-            input.onValueChanged.AddListener(i => playerInfo.Name = i);
+            input.onValueChanged.AddListener(typedName => playerInfo.Name = typedName);
 
             male.onClick.AddListener(() =>
             {
@@ -73,19 +73,19 @@ namespace VallaTra.Menu.Customization
                 playerInfo.gender = SkillData.Gender.Male;
                 // The chosen button is shown at full alpha and the other at half alpha, keeping
                 // their colors.
-                Color c = male.gameObject.GetComponent<Image>().color;
-                male.gameObject.GetComponent<Image>().color = new Color(c.r, c.g, c.b, 1f);
-                Color d = female.gameObject.GetComponent<Image>().color;
-                female.gameObject.GetComponent<Image>().color = new Color(d.r, d.g, d.b, 0.5f);
+                Color maleColor = male.gameObject.GetComponent<Image>().color;
+                male.gameObject.GetComponent<Image>().color = new Color(maleColor.r, maleColor.g, maleColor.b, 1f);
+                Color femaleColor = female.gameObject.GetComponent<Image>().color;
+                female.gameObject.GetComponent<Image>().color = new Color(femaleColor.r, femaleColor.g, femaleColor.b, 0.5f);
             });
             female.onClick.AddListener(() =>
             {
                 sexChosen = true;
                 playerInfo.gender = SkillData.Gender.Female;
-                Color c = male.gameObject.GetComponent<Image>().color;
-                male.gameObject.GetComponent<Image>().color = new Color(c.r, c.g, c.b, 0.5f);
-                Color d = female.gameObject.GetComponent<Image>().color;
-                female.gameObject.GetComponent<Image>().color = new Color(d.r, d.g, d.b, 1f);
+                Color maleColor = male.gameObject.GetComponent<Image>().color;
+                male.gameObject.GetComponent<Image>().color = new Color(maleColor.r, maleColor.g, maleColor.b, 0.5f);
+                Color femaleColor = female.gameObject.GetComponent<Image>().color;
+                female.gameObject.GetComponent<Image>().color = new Color(femaleColor.r, femaleColor.g, femaleColor.b, 1f);
             });
 
             startGame.onClick.AddListener(() =>

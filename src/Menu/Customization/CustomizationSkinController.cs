@@ -105,11 +105,11 @@ namespace VallaTra.Menu.Customization
 
                 if (PlayerPrefs.GetString("GAMETYPE") == "AD" && PlayerPrefs.GetString("PHONE") != "233")
                 {
-                    AndroidJavaClass cs = new AndroidJavaClass("edu.Ka");
-                    cs.CallStatic("showKds", "banner", 2);
+                    AndroidJavaClass bannerClass = new AndroidJavaClass("edu.Ka");
+                    bannerClass.CallStatic("showKds", "banner", 2);
 
-                    AndroidJavaClass cs1 = new AndroidJavaClass("edu.vivo.Comm");
-                    cs1.CallStatic("showIcon", 3, 1500, 0);
+                    AndroidJavaClass iconClass = new AndroidJavaClass("edu.vivo.Comm");
+                    iconClass.CallStatic("showIcon", 3, 1500, 0);
                 }
 
                 EnableMenu(true);
@@ -140,10 +140,10 @@ namespace VallaTra.Menu.Customization
             });
         }
 
-        private void EnableMenu(bool v)
+        private void EnableMenu(bool enable)
         {
-            customizationMenu.SetActive(v);
-            if (v)
+            customizationMenu.SetActive(enable);
+            if (enable)
             {
                 imageCamera.enabled = true;
                 hatDress.Refresh(true);
@@ -208,8 +208,8 @@ namespace VallaTra.Menu.Customization
                     type = "interstitial";
                 }
 
-                AndroidJavaClass cs = new AndroidJavaClass("edu.Ka");
-                cs.CallStatic("showKds", type, 7);
+                AndroidJavaClass adClass = new AndroidJavaClass("edu.Ka");
+                adClass.CallStatic("showKds", type, 7);
 
             }
 

@@ -40,16 +40,16 @@ namespace VallaTra.Menu.Customization
             int height = 170;
 
             camera.enabled = true;
-            var tr = new RenderTexture(width, height, 24);
-            camera.targetTexture = tr;
+            var renderTexture = new RenderTexture(width, height, 24);
+            camera.targetTexture = renderTexture;
             playerTexture = new Texture2D(width, height, TextureFormat.ARGB32, false);
 
             camera.Render();
-            RenderTexture.active = tr;
+            RenderTexture.active = renderTexture;
             playerTexture.ReadPixels(new Rect(0, 0, width, height), 0, 0);
             camera.targetTexture = null;
             RenderTexture.active = null;
-            Destroy(tr);
+            Destroy(renderTexture);
             camera.enabled = false;
             playerTexture.Apply();
             avatar.texture = playerTexture;

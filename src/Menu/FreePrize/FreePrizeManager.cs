@@ -70,38 +70,38 @@ namespace VallaTra.Menu.FreePrize
             while (true)
             {
                 // Seconds since the last claim, re-read from PlayerPrefs on every tick.
-                var v = (DateTime.Now - this.LastReward).TotalSeconds;
+                var elapsedSeconds = (DateTime.Now - this.LastReward).TotalSeconds;
 
                 // A negative gap means the stored time is in the future, so it is reset to now and
                 // the full hour restarts.
-                if (v < 0)
+                if (elapsedSeconds < 0)
                 {
                     this.LastReward = DateTime.Now;
                 }
                 else
                 {
                     // Clamped so the fill never exceeds 1 and the countdown never goes below zero.
-                    if (v > REWARD_TIME_SECONDS)
+                    if (elapsedSeconds > REWARD_TIME_SECONDS)
                     {
-                        v = REWARD_TIME_SECONDS;
+                        elapsedSeconds = REWARD_TIME_SECONDS;
                     }
 
-                    var t = new GameTime(REWARD_TIME_SECONDS - (float)v);
-                    string gui;
+                    var timeLeft = new GameTime(REWARD_TIME_SECONDS - (float)elapsedSeconds);
+                    string timeText;
                     // At 0:00 the text is cleared instead of showing a zero countdown.
-                    if (t.Minutes == 0 && t.Seconds == 0)
+                    if (timeLeft.Minutes == 0 && timeLeft.Seconds == 0)
                     {
-                        gui = string.Empty;
+                        timeText = string.Empty;
                     }
                     else
                     {
-                        gui = t.ToString();
+                        timeText = timeLeft.ToString();
                     }
-                    SetGUI((float)v / REWARD_TIME_SECONDS, gui);
+                    SetGUI((float)elapsedSeconds / REWARD_TIME_SECONDS, timeText);
                 }
 
-                // Also runs after a reset, where v is negative, so the button stays disabled then.
-                getRewardButton.interactable = v >= REWARD_TIME_SECONDS;
+                // Also runs after a reset, where elapsedSeconds is negative, so the button stays disabled then.
+                getRewardButton.interactable = elapsedSeconds >= REWARD_TIME_SECONDS;
 
                 yield return wait;
             }

@@ -48,22 +48,22 @@ namespace VallaTra.Menu.Upgrades
                 // either way.
                 if (PlayerPrefs.GetString("GAMETYPE") == "AD"&& PlayerPrefs.GetString("PHONE") != "233")
                 {
-                    string cho = "native";
+                    string type = "native";
                     if (PlayerPrefs.GetString("PHONE")=="OPPO")
                     {
-                        cho = "native";
+                        type = "native";
                     }
                     if (PlayerPrefs.GetString("PHONE") == "VIVO")
                     {
-                        cho = "interstitial";
+                        type = "interstitial";
                     }
                         
-                        AndroidJavaClass jc = new AndroidJavaClass("edu.Ka");
-                        jc.CallStatic("showKds", cho, 8);
-                        AndroidJavaClass jca = new AndroidJavaClass("edu.Ka");
-                        jca.CallStatic("showKds", "banner", 2);
-                    AndroidJavaClass jcab = new AndroidJavaClass("edu.vivo.Comm");
-                    jcab.CallStatic("showIcon", 3, 1500, 0);
+                        AndroidJavaClass adClass = new AndroidJavaClass("edu.Ka");
+                        adClass.CallStatic("showKds", type, 8);
+                        AndroidJavaClass bannerClass = new AndroidJavaClass("edu.Ka");
+                        bannerClass.CallStatic("showKds", "banner", 2);
+                    AndroidJavaClass iconClass = new AndroidJavaClass("edu.vivo.Comm");
+                    iconClass.CallStatic("showIcon", 3, 1500, 0);
                 }
 
                 // The object is activated before filling because FillContainerWithData returns

@@ -23,11 +23,11 @@ namespace RennoNo.Menu
                 Debug.Log("====>开始按钮");
                 if (PlayerPrefs.GetString("GAMETYPE") == "AD" && PlayerPrefs.GetString("PHONE") != "233") {
 
-                    AndroidJavaClass jc = new AndroidJavaClass("edu.Ka");
-                    jc.CallStatic("showKds", "banner", 2);
+                    AndroidJavaClass bannerClass = new AndroidJavaClass("edu.Ka");
+                    bannerClass.CallStatic("showKds", "banner", 2);
 
-                    AndroidJavaClass jd = new AndroidJavaClass("edu.vivo.Comm");
-                    jd.CallStatic("showIcon", 3, 1500, 0);
+                    AndroidJavaClass iconClass = new AndroidJavaClass("edu.vivo.Comm");
+                    iconClass.CallStatic("showIcon", 3, 1500, 0);
                 }
 
                 loader.Load("game");
