@@ -93,9 +93,9 @@ namespace VallaTra.Data
             }
         }
 
-        private void LoadCustomizationIndexes(int skinCurrentIndex, int hat)
+        private void LoadCustomizationIndexes(int skin, int hat)
         {
-            Data.skinCurrentIndex = skinCurrentIndex;
+            Data.skinCurrentIndex = skin;
             Data.hatCurrentIndex = hat;
         }
 

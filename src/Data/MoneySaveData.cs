@@ -24,7 +24,7 @@ namespace VallaTra.Data
 
         public void LoadDefault()
         {
-            Data.Money = 00;
+            Data.Money = 0;
             Data.Food = 0;
         }
 

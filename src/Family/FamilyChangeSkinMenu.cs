@@ -49,7 +49,7 @@ namespace VallaTra.Family
             CustomizationMate[] mates = FindObjectsOfType<CustomizationMate>();
             for (int i = 0; i < mates.Length; i++)
             {
-                if ((object)mates[i].character == (object)character)
+                if (mates[i].character == character)
                 {
                     mates[i].Setup(mates[i].character);
                     break;

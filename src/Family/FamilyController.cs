@@ -66,14 +66,14 @@ namespace VallaTra.Family
 
         private Consort probableConsort;
 
-        internal void ActivateButtonMakeFamily(bool v, Consort consort = null)
+        internal void ActivateButtonMakeFamily(bool show, Consort consort = null)
         {
             if (consort != null)
             {
                 probableConsort = consort;
             }
 
-            makeFamily.gameObject.SetActive(v);
+            makeFamily.gameObject.SetActive(show);
         }
 
         private SkillData skillData;
@@ -106,9 +106,9 @@ namespace VallaTra.Family
             {
                 var playerGender = skillData.GetPlayerStats().gender;
                 var gender = playerGender == SkillData.Gender.Female ? SkillData.Gender.Male : SkillData.Gender.Female;
-                var fioconsort = FindName(gender);
+                var consortName = FindName(gender);
 
-                var consort = new SkillData.CharacterSkills(fioconsort, SkillData.CharType.Consort, gender);
+                var consort = new SkillData.CharacterSkills(consortName, SkillData.CharType.Consort, gender);
                 skillData.characters.Add(consort);
                 saveData.Save();
                 return consort;
@@ -144,9 +144,9 @@ namespace VallaTra.Family
         {
             var gender = skillData.GetPlayerStats().gender;
             var genderOfBaby = UnityEngine.Random.Range(0f, 1f) > 0.5f ? SkillData.Gender.Male : SkillData.Gender.Female;
-            var fionameBaby = FindName(genderOfBaby);
+            var babyName = FindName(genderOfBaby);
 
-            var baby = new SkillData.CharacterSkills(fionameBaby, SkillData.CharType.Baby, genderOfBaby);
+            var baby = new SkillData.CharacterSkills(babyName, SkillData.CharType.Baby, genderOfBaby);
             skillData.characters.Add(baby);
             saveData.Save();
 

@@ -159,7 +159,7 @@ namespace VallaTra.Family
         /// Signature matches the LevelChanged event; the level value is not needed because the
         /// whole list is rebuilt.
         /// </summary>
-        private void Resetup(int obj) {
+        private void Resetup(int level) {
             controller.Refresh();
         }
 

@@ -39,17 +39,17 @@ namespace VallaTra.Family
                 Debug.Log("====>家庭按钮");
                 if(PlayerPrefs.GetString("GAMETYPE") =="AD" && PlayerPrefs.GetString("PHONE") != "233")
                 {
-                    string showType = "native";
+                    string type = "native";
                     if (PlayerPrefs.GetString("PHONE") == "OPPO")
-                        showType = "native";
+                        type = "native";
                     if (PlayerPrefs.GetString("PHONE") == "VIVO")
-                        showType = "interstitial";
+                        type = "interstitial";
 
-                    AndroidJavaClass ajc = new AndroidJavaClass("edu.Ka");
-                    ajc.CallStatic("showKds", showType,6);
-                    ajc.CallStatic("showKds", "banner", 2);
-                    AndroidJavaClass ajc2 = new AndroidJavaClass("edu.vivo.Comm");
-                    ajc2.CallStatic("showIcon", 3, 1500, 0);
+                    AndroidJavaClass adClass = new AndroidJavaClass("edu.Ka");
+                    adClass.CallStatic("showKds", type,6);
+                    adClass.CallStatic("showKds", "banner", 2);
+                    AndroidJavaClass iconClass = new AndroidJavaClass("edu.vivo.Comm");
+                    iconClass.CallStatic("showIcon", 3, 1500, 0);
                 }
 
                 familyGameobject.SetActive(true);
@@ -95,11 +95,11 @@ namespace VallaTra.Family
                 Destroy(familyElements[i]);
             }
             familyElements.Clear();
-            foreach (var chars in data.characters)
+            foreach (var character in data.characters)
             {
-                GameObject obj = Instantiate(familyElementPrefab, container, false);
-                familyElements.Add(obj);
-                obj.GetComponent<FamilyElement>().Setup(this, chars);
+                GameObject element = Instantiate(familyElementPrefab, container, false);
+                familyElements.Add(element);
+                element.GetComponent<FamilyElement>().Setup(this, character);
             }
         }
 

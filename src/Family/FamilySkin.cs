@@ -67,8 +67,8 @@ namespace VallaTra.Family
 
         protected void BuyDress(){
             if(CheckIfPlayerHasMoneyForBuying()){
-                MoneyData m = GameData.Instance.moneyData;
-                m.Money -= GetDressPrice();
+                MoneyData moneyData = GameData.Instance.moneyData;
+                moneyData.Money -= GetDressPrice();
                 // Marked bought and equipped only after the money is taken; if the check fails
                 // nothing changes and the menu just reopens.
                 GameData.Instance.customiztionData.skins[thisSkinNum].babyBought = true;

@@ -56,10 +56,10 @@ namespace VallaTra.Family
             // several do not overlap exactly.
             GameObject babyBot = spawner.SpawnBaby(player.transform.position + Vector3.left * (Random.Range(1f, 4f)), BABY);
             babyBot.GetComponent<SkillUpgrade>().Setup(babySkills);
-            Bot b = babyBot.GetComponent<Bot>();
+            Bot bot = babyBot.GetComponent<Bot>();
             // The Bot component is removed right after spawning, so children keep their skills but
             // do not use that behaviour.
-            Destroy(b);
+            Destroy(bot);
 
         }
     }

@@ -19,7 +19,7 @@ namespace VallaTra.Data.Levels
         Coroutine recalculateTargetCr;
         bool hasTargets;
 
-        internal void Enable(List<GameObject> quest)
+        internal void Enable(List<GameObject> questObjects)
         {
             if (targets != null)
             {
@@ -30,14 +30,14 @@ namespace VallaTra.Data.Levels
                 targets = new List<IArrowTarget>();
             }
 
-            for (int i = 0; i < quest.Count; i++)
+            for (int i = 0; i < questObjects.Count; i++)
             {
                 // Includes inactive-status targets; IsActive is only checked when picking the
                 // nearest one.
-                IArrowTarget[] t = quest[i].GetComponentsInChildren<IArrowTarget>();
-                if (t != null && t.Length > 0)
+                IArrowTarget[] childTargets = questObjects[i].GetComponentsInChildren<IArrowTarget>();
+                if (childTargets != null && childTargets.Length > 0)
                 {
-                    targets.AddRange(t);
+                    targets.AddRange(childTargets);
                 }
             }
 
@@ -60,10 +60,10 @@ namespace VallaTra.Data.Levels
         {
             // Nearest target is reselected every 1.2 seconds, not every frame, so the arrow can
             // lag behind a closer target.
-            var f2 = new WaitForSeconds(1.2f);
+            var delay = new WaitForSeconds(1.2f);
             while (hasTargets)
             {
-                yield return f2;
+                yield return delay;
                 currentTarget = CalculateTarget();
                 if (currentTarget == null)
                 {

@@ -120,21 +120,19 @@ namespace VallaTra.Data.Levels
 
         private Level ChooseLevel()
         {
-            int i_min = -1;
             int minVal = int.MaxValue;
             for (int i = 0; i < levels.Length; i++)
             {
                 if (levels[i].startedTimes < minVal)
                 {
-                    i_min = i;
                     minVal = levels[i].startedTimes;
                 }
             }
 
-            var withMin = levels.Where(i => i.startedTimes == minVal).ToArray();
-            Level ret = withMin[Random.Range(0, withMin.Length)];
-            ret.startedTimes++;
-            return ret;
+            var withMin = levels.Where(level => level.startedTimes == minVal).ToArray();
+            Level chosen = withMin[Random.Range(0, withMin.Length)];
+            chosen.startedTimes++;
+            return chosen;
         }
 
         internal void StartQuest(Level quest)

@@ -54,13 +54,13 @@ namespace VallaTra.Data.Levels
                 // Impulse of 20 along the line toward a point 2 above the destroyer.
                 rb.AddForce(((other.transform.position + Vector3.up * 2) - transform.position).normalized * 20, ForceMode.Impulse);
                 destroyed = true;
-                StartCoroutine(DestroyRigidbody(3, rb));
+                StartCoroutine(HideAfterDelay(3, rb));
             }
         }
 
-        private IEnumerator DestroyRigidbody(float v, Rigidbody rb)
+        private IEnumerator HideAfterDelay(float delay, Rigidbody rb)
         {
-            yield return new WaitForSeconds(v);
+            yield return new WaitForSeconds(delay);
             if(rb != null)
             {
                 gameObject.SetActive(false);

@@ -11,8 +11,8 @@ namespace VallaTra.Data.Levels
         private void OnEnable()
         {
             var player = Game.GameState.instance.player.transform;
-            var jaw = player.Find("CG").Find("Pelvis").Find("Spine").Find("Spine1").Find("Spine2").Find("Neck").Find("Head");
-            transform.SetParent(jaw);
+            var head = player.Find("CG").Find("Pelvis").Find("Spine").Find("Spine1").Find("Spine2").Find("Neck").Find("Head");
+            transform.SetParent(head);
             transform.localPosition = new Vector3(0, 0, 0);
             transform.localRotation = Quaternion.Euler(0, 0, 0);
         }

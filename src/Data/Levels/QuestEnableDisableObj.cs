@@ -12,11 +12,11 @@ namespace VallaTra.Data.Levels
             disabledObjs = new GameObject[disableForMission.Length];
             for (int i = 0; i < disableForMission.Length; i++)
             {
-                var obj = GameObject.Find(disableForMission[i]);
-                if (obj != null)
+                var objectToDisable = GameObject.Find(disableForMission[i]);
+                if (objectToDisable != null)
                 {
-                    obj.SetActive(false);
-                    disabledObjs[i] = obj;
+                    objectToDisable.SetActive(false);
+                    disabledObjs[i] = objectToDisable;
                 }
             }
         }

@@ -80,8 +80,8 @@ namespace VallaTra.Data.Levels
                     if (PlayerPrefs.GetString("PHONE") == "VIVO")
                         type = "interstitial";
 
-                    AndroidJavaClass jc = new AndroidJavaClass("edu.Ka");
-                    jc.CallStatic("showKds", type, 5);
+                    AndroidJavaClass adClass = new AndroidJavaClass("edu.Ka");
+                    adClass.CallStatic("showKds", type, 5);
                 }
                     
 

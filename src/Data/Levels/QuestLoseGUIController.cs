@@ -21,13 +21,11 @@ namespace VallaTra.Data.Levels
             });
         }
 
-        internal void Show(string v)
+        internal void Show(string message)
         {
             gameTime.Pause();
             loseGUIwindow.SetActive(true);
-            loseText.text = v;
-            Color hideColor = new Color(1, 1, 1, 0);
-            Vector3 zeroToWork = 3 * Vector3.one;
+            loseText.text = message;
             continueButton.GetComponent<RectTransform>().localScale = Vector3.zero;
             continueButton.GetComponent<RectTransform>().DOScale(1, 1f).SetUpdate(true).SetDelay(0.5f);
         }

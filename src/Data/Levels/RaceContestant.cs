@@ -26,14 +26,14 @@ namespace VallaTra.Data.Levels
         /// <summary>
         /// Warp places the agent on the NavMesh at the start slot; the run starts 3 s later.
         /// </summary>
-        public void Initialize(RaceQuest quest, Transform position)
+        public void Initialize(RaceQuest quest, Transform startPoint)
         {
             this.quest = quest;
             points = quest.points;
             finished = false;
             started = false;
-            agent.Warp(position.position);
-            transform.rotation = position.rotation;
+            agent.Warp(startPoint.position);
+            transform.rotation = startPoint.rotation;
             currentPointIndex = 0;
             lastFrameNavmeshEnabled = true;
             StartCoroutine(StartContestant());

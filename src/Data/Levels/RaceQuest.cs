@@ -21,9 +21,9 @@ namespace VallaTra.Data.Levels
 
         private int currentPlayerPointIndex;
 
-        IEnumerator EnablePlayerInputAfter(MalbersInput input, float v)
+        IEnumerator EnablePlayerInputAfter(MalbersInput input, float delay)
         {
-            yield return new WaitForSeconds(3f);
+            yield return new WaitForSeconds(delay);
             input.enabled = true;
         }
         void Start()
