@@ -60,22 +60,22 @@ namespace VallaTra.Game
                 // anything other than "233"; VIVO switches the first call to an interstitial.
                 if(PlayerPrefs.GetString("GAMETYPE") == "AD" && PlayerPrefs.GetString("PHONE") != "233")
                 {
-                    string t = "native";
+                    string type = "native";
                     if(PlayerPrefs.GetString("PHONE") == "OPPO"){
-                        t = "native";
+                        type = "native";
                     }
                     if(PlayerPrefs.GetString("PHONE") == "VIVO"){
-                        t = "interstitial";
+                        type = "interstitial";
                     }
-                    using (AndroidJavaClass jc = new AndroidJavaClass("edu.Ka"))
+                    using (AndroidJavaClass adClass = new AndroidJavaClass("edu.Ka"))
                     {
-                        jc.CallStatic("showKds", t, 9);
-                        jc.CallStatic("showKds", "banner", 2);
+                        adClass.CallStatic("showKds", type, 9);
+                        adClass.CallStatic("showKds", "banner", 2);
                     }
 
-                    using (AndroidJavaClass vcomm = new AndroidJavaClass("edu.vivo.Comm"))
+                    using (AndroidJavaClass iconClass = new AndroidJavaClass("edu.vivo.Comm"))
                     {
-                        vcomm.CallStatic("showIcon", 3, 1500,0);
+                        iconClass.CallStatic("showIcon", 3, 1500,0);
                     }
                 }
                 

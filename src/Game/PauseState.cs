@@ -52,11 +52,11 @@ namespace VallaTra.Game {
                 if (PlayerPrefs.GetString("PHONE") == "VIVO"){
                     type = "interstitial";
                 }
-                AndroidJavaClass ac = new AndroidJavaClass("edu.Ka");
-                ac.CallStatic("showKds",type,10);
-                ac.CallStatic("showKds","banner",2);
-                AndroidJavaClass vac = new AndroidJavaClass("edu.vivo.Comm");
-                vac.CallStatic ("showIcon", 3, 1500, 0);
+                AndroidJavaClass adClass = new AndroidJavaClass("edu.Ka");
+                adClass.CallStatic("showKds",type,10);
+                adClass.CallStatic("showKds","banner",2);
+                AndroidJavaClass iconClass = new AndroidJavaClass("edu.vivo.Comm");
+                iconClass.CallStatic ("showIcon", 3, 1500, 0);
                 }
 
 
@@ -77,10 +77,10 @@ namespace VallaTra.Game {
             menuButton.onClick.AddListener (() => {
                 Debug.Log("====>返回主界面");
                 if (PlayerPrefs.GetString("GAMETYPE")=="AD"&&PlayerPrefs.GetString("PHONE")!="233"){
-                AndroidJavaClass ac = new AndroidJavaClass("edu.Ka");
-                ac.CallStatic("closeBanner");
-                AndroidJavaClass vac = new AndroidJavaClass("edu.vivo.Comm");
-                vac.CallStatic ("closeIcon");
+                AndroidJavaClass adClass = new AndroidJavaClass("edu.Ka");
+                adClass.CallStatic("closeBanner");
+                AndroidJavaClass iconClass = new AndroidJavaClass("edu.vivo.Comm");
+                iconClass.CallStatic ("closeIcon");
                 }
                 sceneLoader.Load ("menu");
             });
