@@ -339,12 +339,10 @@ namespace VallaTra.Game
             if (Physics.Raycast(startPoint, Vector3.down, out hit, 200f, groundAndWaterMask, QueryTriggerInteraction.Collide))
             {
                 int layerHit = hit.transform.gameObject.layer;
-                LayerMask gmask = groundMask;
-                int gLayer = gmask;
 
                 // True only when the hit layer is already a bit in groundMask, meaning the ray hit
                 // ground and not water.
-                if (gLayer == (groundMask | (1 << layerHit)))
+                if (groundMask == (groundMask | (1 << layerHit)))
                 {
                     return myNavHit.position;
                 }
@@ -363,10 +361,8 @@ namespace VallaTra.Game
                 if (Physics.Raycast(startPoint, Vector3.down, out hit, 200f, groundAndWaterMask, QueryTriggerInteraction.Collide))
                 {
                     int layerHit = hit.transform.gameObject.layer;
-                    LayerMask gmask = groundMask;
-                    int gLayer = gmask;
 
-                    if (gLayer == (groundMask | (1 << layerHit)))
+                    if (groundMask == (groundMask | (1 << layerHit)))
                     {
                         break;
                     }

@@ -244,13 +244,13 @@ namespace VallaTra.Game
             randomDirection += transform.position;
             NavMeshHit hit;
             NavMesh.SamplePosition(randomDirection, out hit, range, -1);
-            RaycastHit res;
+            RaycastHit rayHit;
             // The ray is cast down from height 60 over the sampled point, so the destination is
             // accepted only when the first surface hit is on a ground layer and not water.
-            if (Physics.Raycast(new Vector3(hit.position.x, 60, hit.position.z), Vector3.down, out res, 200, groundAndWaterMask,
+            if (Physics.Raycast(new Vector3(hit.position.x, 60, hit.position.z), Vector3.down, out rayHit, 200, groundAndWaterMask,
                     QueryTriggerInteraction.Ignore))
             {
-                var layer = res.transform.gameObject.layer;
+                var layer = rayHit.transform.gameObject.layer;
                 // True only when the hit object's layer bit is already in groundMask. For layer 4
                 // the test is groundMask | 16 == groundMask.
                 if (groundMask == (groundMask | (1 << layer)))
@@ -266,12 +266,12 @@ namespace VallaTra.Game
                 randomDirection += transform.position;
                 NavMesh.SamplePosition(randomDirection, out hit, range, -1);
 
-                if (Physics.Raycast(new Vector3(hit.position.x, 60, hit.position.z), Vector3.down, out res, 200,
+                if (Physics.Raycast(new Vector3(hit.position.x, 60, hit.position.z), Vector3.down, out rayHit, 200,
                         groundAndWaterMask,
                         QueryTriggerInteraction.Ignore))
                 {
-                    var layer2 = res.transform.gameObject.layer;
-                    if (groundMask == (groundMask | (1 << layer2)))
+                    var layer = rayHit.transform.gameObject.layer;
+                    if (groundMask == (groundMask | (1 << layer)))
                     {
                         break;
                     }

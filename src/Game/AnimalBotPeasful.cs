@@ -117,7 +117,7 @@ namespace VallaTra.Game
             // Aggression is required as well as range, so a nearby target is ignored until the
             // animal has been hit.
             bool pursueInRange = enemy != null && IsInPursueRange();
-            if (enemy != null && pursueInRange != false && currentAgressiveness)
+            if (enemy != null && pursueInRange && currentAgressiveness)
             {
                 bool attackInRange = IsInAttackRange();
                 // While the attack pause coroutine runs, no state change is made; it returns to
@@ -236,13 +236,13 @@ namespace VallaTra.Game
             NavMeshHit hit;
             NavMesh.SamplePosition(destination, out hit, range, -1);
 
-            RaycastHit hit2;
+            RaycastHit rayHit;
             Vector3 pos = hit.position;
             // Casting down from height 60 finds what surface covers that spot; a point is accepted
             // only if the first hit is on a ground layer, not water.
-            if (Physics.Raycast(new Vector3(pos.x, 60, hit.position.z), Vector3.down, out hit2, 200, groundAndWaterMask, QueryTriggerInteraction.Collide))
+            if (Physics.Raycast(new Vector3(pos.x, 60, hit.position.z), Vector3.down, out rayHit, 200, groundAndWaterMask, QueryTriggerInteraction.Collide))
             {
-                int layer = hit2.transform.gameObject.layer;
+                int layer = rayHit.transform.gameObject.layer;
                 // True when the hit layer's bit is already in groundMask; layer 4 with a mask
                 // holding bit 4 passes.
                 if (groundMask.value == (groundMask.value | (1 << layer)))
@@ -256,10 +256,10 @@ namespace VallaTra.Game
                 destination += transform.position;
 
                 NavMesh.SamplePosition(destination, out hit, range, -1);
-                Vector3 pos5 = hit.position;
-                if (Physics.Raycast(new Vector3(pos5.x, 60, hit.position.z), Vector3.down, out hit2, 200, groundAndWaterMask, QueryTriggerInteraction.Collide))
+                Vector3 retryPos = hit.position;
+                if (Physics.Raycast(new Vector3(retryPos.x, 60, hit.position.z), Vector3.down, out rayHit, 200, groundAndWaterMask, QueryTriggerInteraction.Collide))
                 {
-                    int layer = hit2.transform.gameObject.layer;
+                    int layer = rayHit.transform.gameObject.layer;
                     if (groundMask.value == (groundMask.value | (1 << layer)))
                         break;
                 }

@@ -43,12 +43,12 @@ namespace VallaTra.Game
         private IEnumerator ReturnInPullIfFarFromPlayer()
         {
             // set every x time
-            WaitForSeconds t = new WaitForSeconds(spawnTime);
+            WaitForSeconds wait = new WaitForSeconds(spawnTime);
 
             Bot objToRelease = null;
             while (true)
             {
-                yield return t;
+                yield return wait;
 
                 // get spawned objects in array and check distance to player
                 for (int i = 0; i < spawnedObjects.Count; i++)
@@ -91,7 +91,7 @@ namespace VallaTra.Game
         private IEnumerator SpawnOneByOne()
         {
             // set every x time
-            WaitForSeconds t = new WaitForSeconds(spawnTime);
+            WaitForSeconds wait = new WaitForSeconds(spawnTime);
 
             while (true)
             {
@@ -103,7 +103,7 @@ namespace VallaTra.Game
                     Spawn(objName);
                 }
 
-                yield return t;
+                yield return wait;
             }
         }
 
@@ -136,7 +136,7 @@ namespace VallaTra.Game
         }
 
         // find position for spawn on terrain surface
-        private Vector3? FindPositionForSpawn(string car)
+        private Vector3? FindPositionForSpawn(string botName)
         {
             // try in 50 times
             int iterationCount = 50;

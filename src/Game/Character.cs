@@ -58,9 +58,9 @@ namespace VallaTra.Game
             SoundController.Instance.Play(GET_HIT_SOUND, Random.Range(0.8f, 1.2f), Random.Range(0.8f, 1.2f));
         }
 
-        internal void AddHealth(float v)
+        internal void AddHealth(float amount)
         {
-            stats.Health += v;
+            stats.Health += amount;
         }
 
         void Awake()

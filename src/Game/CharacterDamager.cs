@@ -51,7 +51,7 @@ namespace VallaTra.Game
                         return;
                     }
                 }
-                damagables.RemoveAll(i => i.IsDead);
+                damagables.RemoveAll(damagable => damagable.IsDead);
             }
         }
     }

@@ -18,7 +18,7 @@ namespace VallaTra.Game
         private readonly int attackingBoolHash = Animator.StringToHash("Attacking");
         private readonly int runningBoolHash = Animator.StringToHash("Running");
         private readonly int jumpingBoolHash = Animator.StringToHash("Jumping");
-        private readonly int deathTriggerHash = Animator.StringToHash("Death");
+        private readonly int deathBoolHash = Animator.StringToHash("Death");
         private readonly int attackTriggerHash = Animator.StringToHash("Attack");
         private readonly int getHitTriggerHash = Animator.StringToHash("GetHit");
         private readonly int runTriggerHash = Animator.StringToHash("Run");
@@ -38,9 +38,9 @@ namespace VallaTra.Game
         {
             controlable = GetComponent<IControlable>();
             animator = GetComponent<Animator>();
-            // Death is written as a bool with a Trigger-named hash, so the controller parameter
-            // "Death" must be a bool for this to take effect.
-            animator.SetBool(deathTriggerHash, false);
+            // Death is written as a bool, so the controller parameter "Death" must be a bool for
+            // this to take effect.
+            animator.SetBool(deathBoolHash, false);
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace VallaTra.Game
                     }
                 case State.Death:
                     {
-                        animator.SetBool(deathTriggerHash, true);
+                        animator.SetBool(deathBoolHash, true);
                         animator.SetBool(runningBoolHash, false);
                         animator.SetBool(jumpingBoolHash, false);
                         animator.SetBool(attackingBoolHash, false);

@@ -54,9 +54,9 @@ namespace VallaTra.Game
 
 
 
-        IEnumerator DestroyRigidbody(float v, Rigidbody rb)
+        IEnumerator DestroyRigidbody(float delay, Rigidbody rb)
         {
-            yield return new WaitForSeconds(v);
+            yield return new WaitForSeconds(delay);
             if (rb != null)
                 Destroy(rb);
         }

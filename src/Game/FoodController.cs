@@ -94,9 +94,9 @@ namespace VallaTra.Game
 
         private void SetButtons()
         {
-            var value = eatables.Count;
-            pickUpFoodBtn.gameObject.SetActive(value > 0);
-            eatFoodBtn.gameObject.SetActive(value > 0);
+            var count = eatables.Count;
+            pickUpFoodBtn.gameObject.SetActive(count > 0);
+            eatFoodBtn.gameObject.SetActive(count > 0);
         }
     }
 }

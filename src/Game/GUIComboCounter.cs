@@ -26,7 +26,7 @@ namespace VallaTra.Game
         [SerializeField]
         private Image comboHitImage;
 
-        private float lastTimeBotDied;
+        private float lastScoreTime;
         private int comboCount;
         private bool newScoreAdding;
         private Color totalScoresStartColor;
@@ -43,7 +43,7 @@ namespace VallaTra.Game
             ChangeScores();
             comboText.text = string.Empty;
             comboHitGameobject.SetActive(false);
-            lastTimeBotDied = Time.time;
+            lastScoreTime = Time.time;
             // Unsubscribed in OnDestroy so the singleton does not keep calling a destroyed
             // counter.
             GameState.instance.ScoresChanged += ChangeComboCounter;
@@ -71,8 +71,8 @@ namespace VallaTra.Game
         private void ChangeComboCounter(int scores)
         {
             newScoreAdding = true;
-            var diff = Time.time - lastTimeBotDied;
-            lastTimeBotDied = Time.time;
+            var diff = Time.time - lastScoreTime;
+            lastScoreTime = Time.time;
             // A gap longer than comboCooldown restarts the combo at 1; otherwise it grows, e.g.
             // three quick hits of 5 points add 5, 10 and 15.
             if (diff  > comboCooldown)

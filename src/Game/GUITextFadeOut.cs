@@ -21,7 +21,7 @@ namespace VallaTra.Game
             // Stopping earlier fades first keeps two coroutines from fighting over the alpha when
             // messages come quickly.
             StopAllCoroutines();
-            StartCoroutine(FadeInComboInfoRealtime());
+            StartCoroutine(FadeOutRealtime());
         }
 
         public void Write(string text)
@@ -29,16 +29,16 @@ namespace VallaTra.Game
             objectToFade.SetActive(true);
             textUI.text = text;
             StopAllCoroutines();
-            StartCoroutine(FadeInComboInfo());
+            StartCoroutine(FadeOut());
         }
 
-        IEnumerator FadeInComboInfoRealtime()
+        IEnumerator FadeOutRealtime()
         {
             textUI.color = new Color(textUI.color.r, textUI.color.g, textUI.color.b, 1f);
 
             // One hundred steps of 0.01, each 0.5 real seconds, so the fade lasts about 50 seconds
             // after the 4 second hold.
-            float i = 0.01f;
+            float step = 0.01f;
             float sec = 0.5f;
             var wfs = new WaitForSecondsRealtime(sec);
 
@@ -50,7 +50,7 @@ namespace VallaTra.Game
             {
                 textUI.color = new Color(textUI.color.r, textUI.color.g, textUI.color.b, 1f - a);
                 yield return wfs;
-                a += i;
+                a += step;
             }
 
             objectToFade.SetActive(false);
@@ -65,11 +65,11 @@ namespace VallaTra.Game
         /// Scaled variant: one hundred steps of 0.04 seconds fade the text over about 4 seconds,
         /// and it freezes while timeScale is zero.
         /// </summary>
-        IEnumerator FadeInComboInfo()
+        IEnumerator FadeOut()
         {
             textUI.color = new Color(textUI.color.r, textUI.color.g, textUI.color.b, 1f);
 
-			float i = 0.01f;
+			float step = 0.01f;
             float sec = 0.04f;
             var wfs = new WaitForSeconds(sec);
 
@@ -79,7 +79,7 @@ namespace VallaTra.Game
             {
                 textUI.color = new Color(textUI.color.r, textUI.color.g, textUI.color.b, 1f - a);
                 yield return wfs;
-                a += i;
+                a += step;
             }
 
             objectToFade.SetActive(false);

@@ -42,12 +42,12 @@ namespace VallaTra.Game
             shortDescriptionText.rectTransform.anchoredPosition = new Vector2(shortDescriptionText.rectTransform.anchoredPosition.x, height);
         }
 
-        internal void ShowWithPause(string v, string shortDescripton)
+        internal void ShowWithPause(string messageKey, string shortDescripton)
         {
             shortDescriptionText.gameObject.SetActive(true);
             SetupButtons();
 
-            messageText.text = Utils.Singleton<LocalizationService>.Instance.GetTextByKey(v);
+            messageText.text = Utils.Singleton<LocalizationService>.Instance.GetTextByKey(messageKey);
 
             if (!string.IsNullOrEmpty(shortDescripton))
             {

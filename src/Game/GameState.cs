@@ -158,8 +158,8 @@ namespace VallaTra.Game {
                 Win ();
         }
 
-        internal void AddHealth (float v) {
-            player.Health += v;
+        internal void AddHealth (float amount) {
+            player.Health += amount;
         }
 
         internal void AddXpToPlayer (int xp) {

@@ -113,16 +113,16 @@ namespace VallaTra.Game {
 
             resumeButtonRectTr.localScale = Vector3.zero;
 
-            var time = 0.8f;
+            var duration = 0.8f;
             // SetUpdate(true) makes the tweens ignore timeScale, which Win set to 0.
-            star1.DOColor (Color.white, time).SetUpdate (true).SetDelay (1.2f);
-            star1.rectTransform.DOScale (1f, time).SetUpdate (true).SetDelay (1.2f);
+            star1.DOColor (Color.white, duration).SetUpdate (true).SetDelay (1.2f);
+            star1.rectTransform.DOScale (1f, duration).SetUpdate (true).SetDelay (1.2f);
 
-            star2.DOColor (Color.white, 0.8f).SetUpdate (true).SetDelay (2);
-            star2.rectTransform.DOScale (1f, time).SetUpdate (true).SetDelay (2);
+            star2.DOColor (Color.white, duration).SetUpdate (true).SetDelay (2);
+            star2.rectTransform.DOScale (1f, duration).SetUpdate (true).SetDelay (2);
 
-            star3.DOColor (Color.white, 0.8f).SetUpdate (true).SetDelay (2.8f);
-            star3.rectTransform.DOScale (1f, time).SetUpdate (true).SetDelay (2.8f);
+            star3.DOColor (Color.white, duration).SetUpdate (true).SetDelay (2.8f);
+            star3.rectTransform.DOScale (1f, duration).SetUpdate (true).SetDelay (2.8f);
 
             resumeButtonRectTr.DOScale (1f, 1f).SetUpdate (true).SetDelay (3.1f);
         }

@@ -86,7 +86,7 @@ namespace VallaTra.Game
             xpBottomImageRectTransform.anchorMax = new Vector2((float)PlayerSkills.CurrentXp / PlayerSkills.NeedXpForLevelUp, 1);
         }
 
-        private void Instance_LevelScoresChanged(int obj)
+        private void Instance_LevelScoresChanged(int scores)
         {
             ChangeLevelTextState();
         }

@@ -74,14 +74,14 @@ namespace VallaTra.Game
 
         private IEnumerator ReturnInPullIfFarFromPlayer()
         {
-            WaitForSeconds delay05Sec = new WaitForSeconds(spawnTime);
+            WaitForSeconds wait = new WaitForSeconds(spawnTime);
             GameObject objectToRemove = null;
 
             while (true)
             {
                 // Removes at most one far object per tick, so a large group leaves gradually
                 // rather than in one frame.
-                yield return delay05Sec;
+                yield return wait;
 
                 for (int i = 0; i < spawnedObjects.Count; i++)
                 {
@@ -106,11 +106,11 @@ namespace VallaTra.Game
 
         private IEnumerator SpawnOneByOne()
         {
-            WaitForSeconds delay05Sec = new WaitForSeconds(spawnTime);
+            WaitForSeconds wait = new WaitForSeconds(spawnTime);
             string key;
             while (true)
             {
-                yield return delay05Sec;
+                yield return wait;
                 // A type is chosen every tick even when the cap is reached, and the roll is then
                 // discarded.
                 key = bots[Random.Range(0, bots.Length)];

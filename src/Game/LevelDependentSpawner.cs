@@ -85,12 +85,12 @@ namespace VallaTra.Game
         private IEnumerator ReturnInPullIfFarFromPlayer()
         {
             // set every x time
-            WaitForSeconds t = new WaitForSeconds(spawnTime);
+            WaitForSeconds wait = new WaitForSeconds(spawnTime);
 
             Bot objToRelease = null;
             while (true)
             {
-                yield return t;
+                yield return wait;
 
                 // get spawned objects in array and check distance to player
                 for (int i = 0; i < spawnedObjects.Count; i++)
@@ -137,7 +137,7 @@ namespace VallaTra.Game
         private IEnumerator SpawnOneByOne()
         {
             // set every x time
-            WaitForSeconds t = new WaitForSeconds(spawnTime);
+            WaitForSeconds wait = new WaitForSeconds(spawnTime);
 
             while (true)
             {
@@ -149,7 +149,7 @@ namespace VallaTra.Game
                     Spawn(objName);
                 }
 
-                yield return t;
+                yield return wait;
             }
         }
 
@@ -159,8 +159,8 @@ namespace VallaTra.Game
         public GameObject Spawn(Vector3 position, string name)
         {
             // get obj from pool and add to spawned objects
-            GameObject objA = ObjectPoolManager.Instance.Acquire(name, position, Quaternion.identity);
-            Bot obj = objA.GetComponent<Bot>();
+            GameObject botObject = ObjectPoolManager.Instance.Acquire(name, position, Quaternion.identity);
+            Bot obj = botObject.GetComponent<Bot>();
             spawnedObjects.Add(obj);
 
             if (obj.GetComponent<NavMeshAgent>() != null)
@@ -169,7 +169,7 @@ namespace VallaTra.Game
             }
 
             obj.spawner = this;
-            return objA;
+            return botObject;
         }
 
         /// <summary>
@@ -179,15 +179,15 @@ namespace VallaTra.Game
         public GameObject SpawnBaby(Vector3 position, string name)
         {
 
-            GameObject objA = ObjectPoolManager.Instance.Acquire(name, position, Quaternion.identity);
-            Bot obj = objA.GetComponent<Bot>();
+            GameObject botObject = ObjectPoolManager.Instance.Acquire(name, position, Quaternion.identity);
+            Bot obj = botObject.GetComponent<Bot>();
             if (obj.GetComponent<NavMeshAgent>() != null)
             {
                 obj.GetComponent<NavMeshAgent>().Warp(position);
             }
 
             obj.spawner = this;
-            return objA;
+            return botObject;
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace VallaTra.Game
         }
 
         // find position for spawn on terrain surface
-        private Vector3? FindPositionForSpawn(string car)
+        private Vector3? FindPositionForSpawn(string botName)
         {
             // try in 50 times
             int iterationCount = 50;

@@ -58,7 +58,7 @@ namespace VallaTra.Game
             });
         }
 
-        private void OnLevelUpOpenMenu(int obj)
+        private void OnLevelUpOpenMenu(int level)
         {
 
             // Progress is saved before anything else so the new level survives even if the ad or

@@ -27,9 +27,9 @@ namespace VallaTra.Game
             // Fixed window and scroll view sizes are applied at start, overriding whatever the
             // prefab holds.
             RectTransform MapWindow = transform.Find("MapBack/MapWindow") as RectTransform;
-            RectTransform MapWindow2 = transform.Find("MapBack/MapWindow/Scroll View") as RectTransform;
+            RectTransform scrollView = transform.Find("MapBack/MapWindow/Scroll View") as RectTransform;
             MapWindow.sizeDelta = new Vector2(1525f, 800f);
-            MapWindow2.sizeDelta = new Vector2(700f, 700f);
+            scrollView.sizeDelta = new Vector2(700f, 700f);
             if (GameObject.Find("MiniMap"))
             {
                 Debug.Log("====>小地图位置修改");

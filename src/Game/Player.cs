@@ -81,7 +81,7 @@ namespace VallaTra.Game
         private float maxHealth;
         private Animal playerAnimal;
         internal bool speedUpActivated;
-        private float lastTimeEnergyUsing;
+        private float timeSinceEnergyUse;
 
         public void GetHit(IDamagable damager, float damage)
         {
@@ -120,14 +120,14 @@ namespace VallaTra.Game
         void Update() 
         {
             speedUpActivated = playerAnimal.Sprint;
-            lastTimeEnergyUsing += Time.deltaTime;
+            timeSinceEnergyUse += Time.deltaTime;
 
             if (speedUpActivated) 
             {
                 Energy -= Time.deltaTime;
-                lastTimeEnergyUsing = 0;
+                timeSinceEnergyUse = 0;
             }
-            else if (!speedUpActivated && lastTimeEnergyUsing > 3.0f)
+            else if (!speedUpActivated && timeSinceEnergyUse > 3.0f)
             {
                 Energy += Time.deltaTime;
             }

@@ -41,30 +41,30 @@ namespace VallaTra.Game
 
         IEnumerator FadeOutSmoothlyXp(float time, float freezeTime, Color xpColor)
         {
-            float tt = 0.0f;
+            float elapsed = 0.0f;
 
-            Color c = xpColor;
-            Color sc = Color.white;
+            Color textColor = xpColor;
+            Color spriteColor = Color.white;
 
             // Total life is time + freezeTime; for time 2 and freezeTime 0.5 the popup is released
             // after about 2.5 seconds.
-            while (tt < time + freezeTime)
+            while (elapsed < time + freezeTime)
             {
                 transform.LookAt(controller.gameCamera.transform);
-                tt += Time.deltaTime;
+                elapsed += Time.deltaTime;
 
-                if (tt > freezeTime)
+                if (elapsed > freezeTime)
                 {
                     this.transform.Translate(Vector3.up * Time.deltaTime * speed);
                     // Alpha is measured from the end of the freeze, so it falls from 1 to zero
                     // over time and reaches zero as the loop ends.
-                    float a = 1.0f - Mathf.Clamp01((tt - freezeTime) / time);
+                    float alpha = 1.0f - Mathf.Clamp01((elapsed - freezeTime) / time);
 
-                    c.a = a;
-                    sc.a = a;
+                    textColor.a = alpha;
+                    spriteColor.a = alpha;
 
-                    textMesh.color = c;
-                    spriteRenderer.color = sc;
+                    textMesh.color = textColor;
+                    spriteRenderer.color = spriteColor;
                 }
 
                 yield return null;
